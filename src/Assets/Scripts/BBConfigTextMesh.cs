@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class BBConfigTextMesh : MonoBehaviour
+{
+	public string configKey;
+	public Color textColor;
+	public float maxWidth;
+
+	private TextMesh theMesh;
+
+	private void Start ()
+	{
+		theMesh = (TextMesh)GetComponent(typeof(TextMesh));
+		theMesh.text = BBConfigManager.instance.stringForKey(configKey);
+		theMesh.font.material.color = textColor;
+		Vector3 localScale = base.transform.localScale;
+		while (base.renderer.bounds.size.x > maxWidth)
+		{
+			localScale.x -= 0.5f;
+			localScale.y -= 0.5f;
+			localScale.z -= 0.5f;
+			base.transform.localScale = localScale;
+		}
+		if ((Object)BBNotificationServer.instance!=(Object)null)
+		{
+			BBNotificationServer.instance.addObserver(gameObject, "BBConfigDidUpdate");
+		}
+	}
+
+	public void BBConfigDidUpdate()
+	{
+		theMesh.text = BBConfigManager.instance.stringForKey(configKey);
+	}
+}

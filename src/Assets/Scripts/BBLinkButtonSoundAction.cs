@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public class BBLinkButtonSoundAction : MonoBehaviour {
+
+	public AudioClip linkSound;
+	public AudioClip combatSound;
+	public AudioClip skillSound;
+	public AudioClip rollSound;
+	public AudioClip tradeSound;
+	
+	void doTouchUp(){
+		
+		BBStoryLinkAction linkAction = (BBStoryLinkAction) gameObject.GetComponent(typeof(BBStoryLinkAction));
+		if(linkAction == null){
+			return;
+		}
+		
+		if(linkAction.storyLink.type == BBLinkType.COMBAT){
+			playSound(combatSound);
+			return;
+		}
+		
+		if(linkAction.storyLink.type == BBLinkType.ROLL){
+			playSound(rollSound);
+			return;
+		}
+		
+		if(linkAction.storyLink.type == BBLinkType.SKILL){
+			playSound(skillSound);
+			return;
+		}
+		
+		if(linkAction.storyLink.type == BBLinkType.STAT){
+			playSound(rollSound);
+			return;
+		}
+		
+		if(linkAction.storyLink.type == BBLinkType.TRADE){
+			playSound(tradeSound);
+			return;
+		}
+		
+		playSound(linkSound);
+		
+	}
+	
+	
+	public void playSound(AudioClip clip){
+		GameObject soundFX = GameObject.Find("SoundFX");
+		if(soundFX != null){
+			soundFX.SendMessage("playClip" , clip , SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class BBPlaySoundAction : MonoBehaviour {
+	
+	public AudioClip clip;
+	public string soundNotification = "BBPlayPageFlip";
+	
+	void doTouchUp(){
+		
+		if(clip == null){
+			BBNotificationServer.instance.postNotification(soundNotification);
+			return;
+		}
+		
+		GameObject soundFX = GameObject.Find("SoundFX");
+		if(soundFX != null){
+			soundFX.SendMessage("playClip" , clip , SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using System.Collections;
+
+public class BBStillAlive : MonoBehaviour {
+	
+
+	void Start () {
+		StartCoroutine(tickTock());
+	}
+	
+	IEnumerator tickTock(){
+		while(true){
+			print("tick tock " + Time.timeSinceLevelLoad);
+			yield return new WaitForSeconds(1); 
+		}
+	}
+
+}

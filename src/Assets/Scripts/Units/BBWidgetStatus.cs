@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class BBWidgetStatus : MonoBehaviour {
+	
+	private TextMesh theMesh;
+	private string lifeLabel;
+	private string skillLabel;
+	
+	private void updateMe(){
+		
+		if(BBGameController.instance == null){
+			return;
+		}
+		
+		if(BBGameController.instance.character == null){
+			return;
+		}
+		
+		BBInventoryItem lifeItem = BBGameController.instance.character.firstItemOfType("lifeStat");
+		
+		if(lifeItem == null){
+			return;
+		}
+		
+		int lifeValue = lifeItem.quantity;
+		int talentValue = BBGameController.instance.character.firstItemOfType("talentStat").quantity;
+		
+		if(theMesh == null){
+			theMesh = (TextMesh) GetComponent(typeof(TextMesh));
+			lifeLabel = BBConfigManager.instance.stringForKey("default life") + ": ";
+			skillLabel = BBConfigManager.instance.stringForKey("default talent") + ": ";
+		}
+		
+		theMesh.text = lifeLabel + lifeValue + "\n" + skillLabel + talentValue;
+		
+	}
+	
+}

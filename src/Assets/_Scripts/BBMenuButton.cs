@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BBMenuButton : MonoBehaviour
+{
+	public float buttonHeight = 35f;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BBUseBookmarkAction : MonoBehaviour {
+
+	void doTouchUp(){
+		BBBookmarkController.instance.popupAddBookmarkWindow();
+	}
+
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class BBPopupButtonAction : MonoBehaviour {
+	
+	public GameObject popupDelegate;
+	public int buttonTag;
+	public string pressedMessage = "buttonPressed";
+	
+	void doTouchUp(){
+		
+		if(popupDelegate == null){
+			return;
+		}
+		
+		popupDelegate.SendMessage(pressedMessage , buttonTag , SendMessageOptions.DontRequireReceiver);
+		
+	}
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum BBTextAlignment {
+	CENTER,
+	JUSTIFY,
+	LEFT,
+	RIGHT  
+}
