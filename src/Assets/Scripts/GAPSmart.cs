@@ -99,13 +99,13 @@ public class GAPSmart
 			{		
 				linkCount++;
 				if((currSection.tokenList[lIndex] as BBStoryLink).sectionID > 0 && 
-					(currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.NORMAL &&
+					(currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.ARROW &&
 					theGAP.visitedSections[(currSection.tokenList[lIndex] as BBStoryLink).sectionID].sectionState == SectionState.DONE)
 				{
 					doneAmount++;
 				}
 				else if ((currSection.tokenList[lIndex] as BBStoryLink).isActiveFor(character)  &&
-                         ((currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.NORMAL))
+                         ((currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.ARROW))
 				{
                     if (minCount == -1 ||
                         theGAP.visitedSections[currSection.sectionID].forwardLinks[linkCount - 1].linkTaken < minCount)
@@ -116,7 +116,7 @@ public class GAPSmart
                     }
 				}
 				
-				if ((currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.NORMAL)
+				if ((currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.ARROW)
 				{
 					currLinkCount++;
 				}
@@ -162,13 +162,13 @@ public class GAPSmart
                     linksTaken.Add(false);
                 }
                 if ((currSection.tokenList[lIndex] as BBStoryLink).sectionID > 0 &&
-                    (currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.NORMAL &&
+                    (currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.ARROW &&
                     theGAP.visitedSections[(currSection.tokenList[lIndex] as BBStoryLink).sectionID].sectionState == SectionState.DONE)
                 {
                     doneAmount++;
                 }
                 else if ((currSection.tokenList[lIndex] as BBStoryLink).isActiveFor(character) &&
-                         (currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.NORMAL &&
+                         (currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.ARROW &&
                          linksTaken[linkCount - 1]==false)
                 {
                     linksTaken[linkCount - 1] = true;
@@ -176,7 +176,7 @@ public class GAPSmart
                     linkQueue.Add(queueNextSection((currSection.tokenList[lIndex] as BBStoryLink).sectionID, copyChar, stepCount));
                 }
 
-                if ((currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.NORMAL)
+                if ((currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.ARROW)
                 {
                    currLinkCount++;
                 }
@@ -231,14 +231,14 @@ public class GAPSmart
 				
 				//Normal Logic - Tracks Done Count
 				if((currSection.tokenList[lIndex] as BBStoryLink).sectionID > 0 && 
-					(currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.NORMAL &&
+					(currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.ARROW &&
 					theGAP.visitedSections[(currSection.tokenList[lIndex] as BBStoryLink).sectionID].sectionState == SectionState.DONE)
 				{
 					doneAmount++;
 				}
 				//Normal Logic - Tracks Best Link and Index
 				else if ((currSection.tokenList[lIndex] as BBStoryLink).isActiveFor(character)  &&
-                         ((currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.NORMAL))
+                         ((currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.ARROW))
 				{
                     if (minCount == -1 ||
                         theGAP.visitedSections[currSection.sectionID].forwardLinks[linkCount - 1].linkTaken < minCount)
@@ -250,7 +250,7 @@ public class GAPSmart
 				}
 				//Normal Logic - Tracks Total Count
 				
-				if ((currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.NORMAL)
+				if ((currSection.tokenList[lIndex] as BBStoryLink).type == BBLinkType.ARROW)
 				{
 					currLinkCount++;
 				}

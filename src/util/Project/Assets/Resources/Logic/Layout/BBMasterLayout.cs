@@ -262,7 +262,7 @@ public class BBMasterLayout : MonoBehaviour
 		}
 		
 		
-		if (link.type == BBStoryLinkType.NORMAL)
+		if (link.type == BBLinkType.ARROW)
 		{
 			imageManager.clearCache();
 			turnto(link.sectionID);

@@ -1,0 +1,174 @@
+// The Player plays Unity's part for BookBuddy: it builds each scene the code loads by name out of the
+// project's own components (Scenes.cs), runs the frame loop, and reads commands from standard input:
+//   tap NAME | key KEYCODE | type TEXT | wait SECONDS | screen | quit
+// The first argument names the first scene: mainMenu (default), GAP, or test.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		Engine.dataPath = GameDataFolder();
+		Engine.persistentDataPath = Environment.GetEnvironmentVariable("BOOKBUDDY_SAVES")
+			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".bookbuddy");
+		Directory.CreateDirectory(Engine.persistentDataPath);
+
+		Scenes.Register();
+		Engine.LoadScene(args.Length > 0 ? args[0] : "mainMenu");
+		Run(1f);
+
+		string line;
+		while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			int space = line.IndexOf(' ');
+			string command = space < 0 ? line : line.Substring(0, space);
+			string argument = space < 0 ? "" : line.Substring(space + 1);
+			switch (command)
+			{
+				case "tap": Tap(argument); break;
+				case "key": Key(argument); break;
+				case "type": Engine.TypeText(argument.Replace("\\n", "\n").Replace("\\b", "\b")); Engine.Frame(); Engine.Frame(); break;
+				case "wait": Run(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture)); break;
+				case "screen": PrintScreen(); break;
+				case "quit": Engine.quitRequested = true; break;
+				default: Console.WriteLine("unknown command: " + line); break;
+			}
+		}
+		return 0;
+	}
+
+	// The folder of the game's data (src/, holding the Resources folders): a setting, or found above the program.
+	static string GameDataFolder()
+	{
+		string folder = Environment.GetEnvironmentVariable("BOOKBUDDY_GAME_DATA");
+		if (folder != null) return folder;
+		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+		{
+			if (File.Exists(Path.Combine(dir.FullName, "src", "BookBuddy.csproj"))) return Path.Combine(dir.FullName, "src");
+		}
+		return Directory.GetCurrentDirectory();
+	}
+
+	static void Run(float seconds)
+	{
+		for (float t = 0; t < seconds && !Engine.quitRequested; t += Engine.deltaTime)
+		{
+			Engine.Frame();
+		}
+	}
+
+	static void Key(string name)
+	{
+		KeyCode code;
+		if (!Enum.TryParse(name, true, out code))
+		{
+			Console.WriteLine("unknown key: " + name);
+			return;
+		}
+		Engine.PressKey(code);
+		Engine.Frame();
+		Engine.Frame();
+	}
+
+	// Presses and releases the mouse on the centre of the active object of that name, as seen by its camera.
+	static void Tap(string name)
+	{
+		GameObject target = Engine.sceneObjects.LastOrDefault(go => go.name == name && IsShown(go) && go.collider != null && go.collider.enabled);
+		if (target == null) target = Engine.sceneObjects.LastOrDefault(go => go.name == name && IsShown(go));
+		if (target == null)
+		{
+			Console.WriteLine("nothing to tap: " + name);
+			return;
+		}
+		Vector3 centre = target.collider != null ? target.collider.bounds.center : target.transform.position;
+		Camera camera = CameraShowing(centre);
+		if (camera == null)
+		{
+			Console.WriteLine("off screen: " + name);
+			return;
+		}
+		Vector3 point = camera.WorldToScreenPoint(centre);
+		Engine.SetMouse(point, true);
+		Engine.Frame();
+		Engine.SetMouse(point, false);
+		Engine.Frame();
+		Engine.Frame();
+	}
+
+	static bool IsShown(GameObject go)
+	{
+		for (Transform t = go.transform; t != null; t = t.parent)
+		{
+			if (!t.gameObject.active) return false;
+		}
+		return true;
+	}
+
+	// The enabled camera of highest depth whose view holds the point.
+	static Camera CameraShowing(Vector3 point)
+	{
+		Camera best = null;
+		foreach (Camera camera in Cameras())
+		{
+			if (Sees(camera, point) && (best == null || camera.depth >= best.depth)) best = camera;
+		}
+		return best;
+	}
+
+	static IEnumerable<Camera> Cameras()
+	{
+		return Engine.sceneObjects.Where(IsShown).Select(go => go.camera).Where(c => c != null && c.enabled).OrderBy(c => c.depth);
+	}
+
+	static bool Sees(Camera camera, Vector3 point)
+	{
+		Vector3 v = camera.WorldToViewportPoint(point);
+		Rect r = camera.rect;
+		return v.x >= r.x - 0.001f && v.x <= r.x + r.width + 0.001f && v.y >= r.y - 0.001f && v.y <= r.y + r.height + 0.001f;
+	}
+
+	// Prints the scene name, then what each camera shows: texts and sprite keys, top to bottom, left to right.
+	static void PrintScreen()
+	{
+		Console.WriteLine("== screen: " + Application.loadedLevelName);
+		HashSet<GameObject> printed = new HashSet<GameObject>();
+		foreach (Camera camera in Cameras().Reverse())
+		{
+			List<KeyValuePair<Vector3, string>> items = new List<KeyValuePair<Vector3, string>>();
+			foreach (GameObject go in Engine.sceneObjects)
+			{
+				if (printed.Contains(go) || !IsShown(go) || !Sees(camera, go.transform.position)) continue;
+				string shown = Shown(go);
+				if (shown == null) continue;
+				printed.Add(go);
+				items.Add(new KeyValuePair<Vector3, string>(camera.WorldToScreenPoint(go.transform.position), shown));
+			}
+			foreach (var item in items.OrderByDescending(i => Mathf.Round(i.Key.y)).ThenBy(i => i.Key.x))
+			{
+				Console.WriteLine(item.Value);
+			}
+		}
+		Console.WriteLine("==");
+	}
+
+	static string Shown(GameObject go)
+	{
+		TextMesh text = (TextMesh)go.GetComponent(typeof(TextMesh));
+		if (text != null && go.renderer != null && go.renderer.enabled && !string.IsNullOrEmpty(text.text))
+		{
+			return text.text.Replace("\n", " ");
+		}
+		BBSpriteController sprite = (BBSpriteController)go.GetComponent(typeof(BBSpriteController));
+		if (sprite != null && !sprite.hidden && !string.IsNullOrEmpty(sprite.atlasKey))
+		{
+			return "[" + sprite.atlasKey + "]";
+		}
+		return null;
+	}
+}
