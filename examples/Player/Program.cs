@@ -129,11 +129,11 @@ public static class Program
 	static bool Sees(Camera camera, Vector3 point)
 	{
 		Vector3 v = camera.WorldToViewportPoint(point);
-		Rect r = camera.rect;
-		return v.x >= r.x - 0.001f && v.x <= r.x + r.width + 0.001f && v.y >= r.y - 0.001f && v.y <= r.y + r.height + 0.001f;
+		return v.x >= -0.001f && v.x <= 1.001f && v.y >= -0.001f && v.y <= 1.001f;
 	}
 
-	// Prints the scene name, then what each camera shows: texts and sprite keys, top to bottom, left to right.
+	// Prints the scene name, then what each camera shows: texts, sprite keys and inline images, top to bottom,
+	// one line of the screen a line (what stands within a few pixels of the same height), left to right.
 	static void PrintScreen()
 	{
 		Console.WriteLine("== screen: " + Application.loadedLevelName);
@@ -145,14 +145,23 @@ public static class Program
 			{
 				if (printed.Contains(go) || !IsShown(go) || !Sees(camera, go.transform.position)) continue;
 				string shown = Shown(go);
+				BBInlineImage image = (BBInlineImage)go.GetComponent(typeof(BBInlineImage));
+				if (shown == null && image != null) shown = "[image " + image.imageName + "]";
 				if (shown == null) continue;
 				printed.Add(go);
 				items.Add(new KeyValuePair<Vector3, string>(camera.WorldToScreenPoint(go.transform.position), shown));
 			}
-			foreach (var item in items.OrderByDescending(i => Mathf.Round(i.Key.y)).ThenBy(i => i.Key.x))
+			List<KeyValuePair<Vector3, string>> line = new List<KeyValuePair<Vector3, string>>();
+			foreach (var item in items.OrderByDescending(i => Mathf.Round(i.Key.y)))
 			{
-				Console.WriteLine(item.Value);
+				if (line.Count > 0 && line[0].Key.y - item.Key.y > 6)
+				{
+					Console.WriteLine(string.Join(" ", line.OrderBy(i => i.Key.x).Select(i => i.Value)));
+					line.Clear();
+				}
+				line.Add(item);
 			}
+			if (line.Count > 0) Console.WriteLine(string.Join(" ", line.OrderBy(i => i.Key.x).Select(i => i.Value)));
 		}
 		Console.WriteLine("==");
 	}

@@ -7,7 +7,15 @@ public static partial class Scenes
 	public static void Register()
 	{
 		Engine.RegisterScene(1, "mainMenu", MainMenu);
+		Engine.RegisterScene(2, "gamePage", GamePage);
+		Engine.RegisterScene(3, "bookCover", BookCover);
+		Engine.RegisterScene(4, "GAP", Gap);
+		Engine.RegisterScene(5, "test", TestScene);
 	}
+
+	// Each part of the game adds what it brings to the scenes and the popup controller (see its own file).
+	static partial void AddMenuButtons(GameObject menu, GameObject popupController);
+	static partial void AddPopupPrefabs(BBPopupController popups);
 
 	// Prefabs made once and kept out of the scenes, as Unity keeps them in the project.
 	static GameObject configPrefab, gameControllerPrefab, soundFXPrefab, backgroundLoaderPrefab;
@@ -78,7 +86,7 @@ public static partial class Scenes
 		Camera camera = Build.Camera("Main Camera", null, 0, 0, 512, 0);
 		camera.gameObject.tag = "MainCamera";
 		Controllers(camera);
-		PopupController();
+		GameObject popupController = PopupController();
 
 		Build.Label("Title", null, "bookTitle", 0, 380, 30);
 		Build.Label("Subtitle", null, "bookSubtitle", 0, 320, 16);
@@ -99,13 +107,15 @@ public static partial class Scenes
 		autoRestart.forceRestart = true;
 		Build.Add<BBMenuButton>(restart);
 		Build.Label("RestartText", null, "menu new game", 0, 50, 14);
+
+		AddMenuButtons(camera.gameObject, popupController);
 	}
 
-	// BBPopupController with its popup prefabs (the popups come with their own part: Popups.cs).
+	// BBPopupController with its popup prefabs.
 	static GameObject PopupController()
 	{
 		GameObject go = Build.Obj("PopupController");
-		BBPopupController popups = Build.Add<BBPopupController>(go);
+		AddPopupPrefabs(Build.Add<BBPopupController>(go));
 		return go;
 	}
 }

@@ -14,8 +14,6 @@ namespace UnityEngine
 
 		public static string persistentDataPath { get { return Engine.persistentDataPath; } }
 		public static string dataPath { get { return Engine.dataPath; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 
 		public static void Quit() { Engine.quitRequested = true; }
 		// the browser is not rebuilt: the URL is logged
@@ -35,7 +33,5 @@ namespace UnityEngine
 		public static float deltaTime { get { return Engine.deltaTime; } }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float timeSinceLevelLoad { get { return (float)(Engine.time - Engine.levelLoadTime); } }
-		public static float realtimeSinceStartup { get { return (float)Engine.time; } }
-		public static int frameCount { get { return Engine.frameCount; } }
 	}
 }

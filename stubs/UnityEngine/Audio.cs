@@ -12,7 +12,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		[NotCloned] bool playing;
 		[NotCloned] double startedAt;
@@ -33,8 +32,5 @@ namespace UnityEngine
 			Debug.Log("Play " + clip.name);
 		}
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
-		public void PlayOneShot(AudioClip c) { if (c != null) Debug.Log("Play " + c.name); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
 	}
 }

@@ -9,12 +9,8 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public Rect rect = new Rect(0, 0, 1, 1);   // viewport rectangle, 0..1 of the screen
 		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
-		float fixedAspect;
 
 		// First enabled camera on an active object tagged MainCamera, else the first enabled camera.
 		public static Camera main {
@@ -30,17 +26,9 @@ namespace UnityEngine
 			}
 		}
 		public static Camera mainCamera { get { return main; } }
-		public static Camera[] allCameras {
-			get { return Array.ConvertAll(FindObjectsOfType(typeof(Camera)), o => (Camera)o); }
-		}
 
-		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
-		public float aspect {
-			get { return fixedAspect > 0 ? fixedAspect : pixelHeight > 0 ? pixelWidth / pixelHeight : 1f; }
-			set { fixedAspect = value; }
-		}
+		internal Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
+		public float aspect { get { Rect r = pixelRect; return r.height > 0 ? r.width / r.height : 1f; } }
 
 		public void Render() { }
 
@@ -64,12 +52,12 @@ namespace UnityEngine
 			return new Vector3(Vector3.Dot(d, t.right) / (2f * hw) + 0.5f, Vector3.Dot(d, t.up) / (2f * hh) + 0.5f, z);
 		}
 
-		public Vector3 ScreenToViewportPoint(Vector3 s)
+		internal Vector3 ScreenToViewportPoint(Vector3 s)
 		{
 			Rect r = pixelRect;
 			return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z);
 		}
-		public Vector3 ViewportToScreenPoint(Vector3 v)
+		internal Vector3 ViewportToScreenPoint(Vector3 v)
 		{
 			Rect r = pixelRect;
 			return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
@@ -86,6 +74,5 @@ namespace UnityEngine
 			Vector3 dir = orthographic ? transform.forward : origin - transform.position;
 			return new Ray(origin, dir);
 		}
-		public Ray ViewportPointToRay(Vector3 v) { return ScreenPointToRay(ViewportToScreenPoint(v)); }
 	}
 }

@@ -10,12 +10,13 @@ namespace UnityEngine
 		static readonly List<GameObject> objects = new List<GameObject>();      // live objects in creation order
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Component> pendingAwake = new List<Component>();
+		static readonly HashSet<Component> pendingSet = new HashSet<Component>();
 		static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly List<KeyValuePair<Object, double>> delayedDestroys = new List<KeyValuePair<Object, double>>();
 		static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
 		static readonly Dictionary<int, string> sceneNames = new Dictionary<int, string>();
 		static string pendingScene;
-		static AsyncOperation pendingOperation;
+		static readonly List<AsyncOperation> pendingOperations = new List<AsyncOperation>();
 		static bool building;
 		static double fixedAccumulator;
 		static string dataFolder = Directory.GetCurrentDirectory();
@@ -55,8 +56,9 @@ namespace UnityEngine
 				return new AsyncOperation { done = true };
 			}
 			pendingScene = name;
-			pendingOperation = new AsyncOperation();
-			return pendingOperation;
+			AsyncOperation op = new AsyncOperation();
+			pendingOperations.Add(op);
+			return op;
 		}
 		internal static AsyncOperation RequestLoad(int number)
 		{
@@ -87,6 +89,7 @@ namespace UnityEngine
 			}
 			List<Component> woken = new List<Component>(pendingAwake);
 			pendingAwake.Clear();
+			pendingSet.Clear();
 			foreach (Component c in woken) Activate(c);
 			foreach (MonoBehaviour mb in new List<MonoBehaviour>(behaviours)) {
 				if (mb.awoken && Live(mb)) Messages.Call(mb, "OnLevelWasLoaded", loadedLevel);
@@ -103,10 +106,11 @@ namespace UnityEngine
 		{
 			if (pendingScene != null) {
 				string name = pendingScene;
-				AsyncOperation op = pendingOperation;
+				List<AsyncOperation> ops = new List<AsyncOperation>(pendingOperations);
 				pendingScene = null;
+				pendingOperations.Clear();
 				LoadScene(name);
-				op.done = true;
+				foreach (AsyncOperation op in ops) op.done = true;
 			}
 			Input.BeginFrame();
 
@@ -153,7 +157,13 @@ namespace UnityEngine
 		// ---- host input ----
 
 		public static void SetMouse(Vector3 screenPos, bool pressed) { Input.hostMouse = screenPos; Input.hostPressed = pressed; }
-		public static void PressKey(KeyCode k) { Input.hostKeys.Add(k); }
+		// like Unity, Backspace and Return also reach Input.inputString ("\b", "\n")
+		public static void PressKey(KeyCode k)
+		{
+			Input.hostKeys.Add(k);
+			if (k == KeyCode.Backspace) Input.hostText += "\b";
+			if (k == KeyCode.Return || k == KeyCode.KeypadEnter) Input.hostText += "\n";
+		}
 		public static void TypeText(string s) { Input.hostText += s; }
 		public static void SetScreen(int w, int h) { Screen.w = w; Screen.h = h; }
 
@@ -176,19 +186,20 @@ namespace UnityEngine
 		internal static void ComponentAdded(Component c)
 		{
 			Track(c);
-			if (building) pendingAwake.Add(c);
-			else Activate(c);
+			Activate(c);
 		}
 
 		// Awake (once) and OnEnable when the component is live; during a scene build this waits for the build to end.
 		internal static void Activate(Component c)
 		{
-			if (!Live(c)) return;
 			if (building) {
-				if (!pendingAwake.Contains(c)) pendingAwake.Add(c);
+				DeferAwake(c);
 				return;
 			}
+			if (!Live(c)) return;
 			if (!(c is MonoBehaviour)) {
+				AudioSource source = c as AudioSource;
+				if (!c.awoken && source != null && source.playOnAwake && source.enabled) source.Play();
 				c.awoken = true;
 				return;
 			}
@@ -227,7 +238,7 @@ namespace UnityEngine
 
 		internal static void ParentChanged(GameObject go)
 		{
-			if (go.activeInHierarchy) ActivateTree(go);
+			if (!building && go.activeInHierarchy) ActivateTree(go);
 		}
 
 		// ---- destruction ----
@@ -284,6 +295,6 @@ namespace UnityEngine
 		}
 
 		internal static bool isBuilding { get { return building; } }
-		internal static void DeferAwake(Component c) { pendingAwake.Add(c); }
+		internal static void DeferAwake(Component c) { if (pendingSet.Add(c)) pendingAwake.Add(c); }
 	}
 }

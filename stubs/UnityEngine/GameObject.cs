@@ -17,10 +17,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool prefab)
 		{
 			this.name = name;
@@ -35,8 +31,8 @@ namespace UnityEngine
 
 		// Unity 3's `active`: this object's own flag; it only runs when its parents are active too.
 		public bool active { get { return activeSelfFlag; } set { SetActive(value); } }
-		public bool activeSelf { get { return activeSelfFlag; } }
-		public bool activeInHierarchy {
+		internal bool activeSelf { get { return activeSelfFlag; } }
+		internal bool activeInHierarchy {
 			get {
 				for (Transform t = trans; t != null; t = t.parent) {
 					if (!t.gameObject.activeSelfFlag) return false;
@@ -44,7 +40,7 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public void SetActive(bool value)
+		internal void SetActive(bool value)
 		{
 			if (activeSelfFlag == value) return;
 			if (value) {
@@ -74,8 +70,6 @@ namespace UnityEngine
 		}
 		internal bool inScene { get { return !destroyed && !isPrefab; } }
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		// Unity 3/4 shortcut properties
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
@@ -92,32 +86,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-		public Component GetComponent(string typeName)
-		{
-			foreach (Component c in components) {
-				if (c.GetType().Name == typeName && !c.destroyed) return c;
-			}
-			return null;
-		}
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> found = new List<Component>();
-			foreach (Component c in components) {
-				if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
-			}
-			return found.ToArray();
-		}
-		public Component GetComponentInChildren(Type type)
-		{
-			Component c = GetComponent(type);
-			if (c != null) return c;
-			foreach (Transform child in trans) {
-				c = child.gameObject.GetComponentInChildren(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
-		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
 
 		public Component AddComponent(Type type)
 		{
@@ -167,17 +135,10 @@ namespace UnityEngine
 		}
 		public static GameObject FindWithTag(string tag)
 		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> found = new List<GameObject>();
 			foreach (GameObject go in Engine.sceneObjects) {
-				if (go.activeInHierarchy && go.tag == tag) found.Add(go);
+				if (go.activeInHierarchy && go.tag == tag) return go;
 			}
-			return found.ToArray();
+			return null;
 		}
 	}
 }

@@ -41,8 +41,6 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-		public static bool anyKey { get { return keysDown.Count > 0 || pressed; } }
-		public static bool anyKeyDown { get { return keysDown.Count > 0 || (pressed && !wasPressed); } }
 		public static string inputString { get { return text; } }
 
 		// Keyboard axes without smoothing: -1, 0 or 1.

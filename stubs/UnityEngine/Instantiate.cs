@@ -74,7 +74,7 @@ namespace UnityEngine
 				bool script = t.Assembly != typeof(Component).Assembly;
 				foreach (FieldInfo f in t.GetFields(Fields)) {
 					if (f.IsInitOnly || f.IsDefined(typeof(NotClonedAttribute), false)) continue;
-					if (script && (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))) continue;
+					if (script && (f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))) continue;
 					object value = f.GetValue(src);
 					object copy;
 					if (Copy(value, f.FieldType, script, map, out copy)) f.SetValue(dst, copy);

@@ -9,14 +9,15 @@ namespace UnityEngine
 	static class Messages
 	{
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> cache = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
+		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> cache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 
 		// Methods of that name with 0 or 1 parameters, any access, declared on the script's class or its script base classes.
 		static MethodInfo[] Find(Type type, string name)
 		{
-			KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
+			Dictionary<string, MethodInfo[]> byName;
+			if (!cache.TryGetValue(type, out byName)) cache[type] = byName = new Dictionary<string, MethodInfo[]>();
 			MethodInfo[] found;
-			if (cache.TryGetValue(key, out found)) return found;
+			if (byName.TryGetValue(name, out found)) return found;
 			List<MethodInfo> list = new List<MethodInfo>();
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t.Assembly != typeof(Object).Assembly; t = t.BaseType) {
 				foreach (MethodInfo m in t.GetMethods(Flags)) {
@@ -25,25 +26,24 @@ namespace UnityEngine
 				if (list.Count > 0) break;
 			}
 			found = list.ToArray();
-			cache[key] = found;
+			byName[name] = found;
 			return found;
 		}
 
 		static MethodInfo Pick(MethodInfo[] methods, object arg, bool hasArg)
 		{
-			MethodInfo none = null, one = null;
+			MethodInfo none = null, one = null, other = null;
 			foreach (MethodInfo m in methods) {
 				ParameterInfo[] ps = m.GetParameters();
 				if (ps.Length == 0) none = none ?? m;
 				else if (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg)) one = one ?? m;
+				else other = other ?? m;
 			}
-			if (hasArg) return one ?? none;
+			if (hasArg) return one ?? (arg is IConvertible ? other : null) ?? none;
 			if (none != null) return none;
 			foreach (MethodInfo m in methods) if (m.GetParameters().Length == 1) return m;
 			return null;
 		}
-
-		internal static bool Has(Component c, string name) { return Find(c.GetType(), name).Length > 0; }
 
 		// Calls the method if the script has it; returns whether it did. Exceptions are logged like Unity does.
 		internal static bool Call(Component c, string name, object arg) { return Call(c, name, arg, arg != null); }

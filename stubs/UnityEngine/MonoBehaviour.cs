@@ -9,13 +9,9 @@ namespace UnityEngine
 	{
 		public static void print(object message) { Debug.Log(message); }
 
-		public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Scheduler.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Scheduler.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Scheduler.IsInvoking(this, methodName); }
+		public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time); }
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Scheduler.Start(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Scheduler.Start(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
@@ -26,10 +22,8 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return Scheduler.Start(this, routine, methodName);
+			return Scheduler.Start(this, routine);
 		}
-		public void StopCoroutine(string methodName) { Scheduler.Stop(this, methodName); }
-		public void StopAllCoroutines() { Scheduler.Stop(this, null); }
 	}
 
 	public class YieldInstruction { }
@@ -40,14 +34,10 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string methodName;
 		internal bool done;
 		internal int resumeFrame;
 		internal double resumeTime;
@@ -65,20 +55,20 @@ namespace UnityEngine
 	// Runs coroutines and Invoke calls once a frame, after Update, on the simulated clock.
 	static class Scheduler
 	{
-		class Invocation { public MonoBehaviour owner; public string name; public double due; public float repeat; }
+		class Invocation { public MonoBehaviour owner; public string name; public double due; }
 
 		static readonly List<Coroutine> running = new List<Coroutine>();
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		const double Epsilon = 1e-5;
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!Engine.Live(owner)) {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+			Coroutine co = new Coroutine { owner = owner, routine = routine };
 			running.Add(co);
 			Advance(co);      // runs at once up to its first yield, like Unity
 			return co;
@@ -106,7 +96,7 @@ namespace UnityEngine
 				if (y is WaitForSeconds) {
 					co.resumeTime = Engine.time + ((WaitForSeconds)y).seconds;
 				} else if (y is IEnumerator) {
-					Coroutine child = Start(co.owner, (IEnumerator)y, null);
+					Coroutine child = Start(co.owner, (IEnumerator)y);
 					if (child == null || child.done) continue;
 					Wait(co, child);
 				} else if (y is Coroutine) {
@@ -153,8 +143,7 @@ namespace UnityEngine
 					invokes.Remove(inv);
 					continue;
 				}
-				if (inv.repeat > 0) inv.due += inv.repeat;
-				else invokes.Remove(inv);
+				invokes.Remove(inv);
 				if (!Messages.Call(inv.owner, inv.name, null)) {
 					Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.name + " couldn't be called.");
 				}
@@ -169,25 +158,15 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string name, float delay, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string name, float delay)
 		{
-			invokes.Add(new Invocation { owner = owner, name = name, due = Engine.time + delay, repeat = repeat });
+			invokes.Add(new Invocation { owner = owner, name = name, due = Engine.time + delay });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour owner, string name)
-		{
-			invokes.RemoveAll(i => i.owner == owner && (name == null || i.name == name));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			return invokes.Exists(i => i.owner == owner && i.name == name);
-		}
-
-		internal static void Stop(MonoBehaviour owner, string methodName)
+		static void Stop(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in running.ToArray()) {
-				if (co.owner == owner && (methodName == null || co.methodName == methodName)) {
+				if (co.owner == owner) {
 					co.done = true;
 					running.Remove(co);
 				}
@@ -198,14 +177,14 @@ namespace UnityEngine
 		internal static void StopFor(GameObject go)
 		{
 			foreach (Coroutine co in running.ToArray()) {
-				if (co.owner.go == go) Stop(co.owner, null);
+				if (co.owner.go == go) Stop(co.owner);
 			}
 		}
 
 		// A destroyed script stops everything.
 		internal static void StopFor(MonoBehaviour mb)
 		{
-			Stop(mb, null);
+			Stop(mb);
 			invokes.RemoveAll(i => i.owner == mb);
 		}
 	}

@@ -9,10 +9,9 @@ namespace UnityEngine
 		string objectName = "";
 		internal bool destroyed;
 		static int nextID = 1;
-		readonly int instanceID = nextID++;
+		readonly int instanceID = nextID++;   // the hash code
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public int GetInstanceID() { return instanceID; }
 
 		// A destroyed object compares equal to null, like Unity's.
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -33,11 +32,9 @@ namespace UnityEngine
 		{
 			return Cloner.Instantiate(original, new Pose { position = position, rotation = rotation });
 		}
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
 		public static void Destroy(Object obj) { Engine.QueueDestroy(obj, 0f); }
 		public static void Destroy(Object obj, float delay) { Engine.QueueDestroy(obj, delay); }
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject;
@@ -50,7 +47,6 @@ namespace UnityEngine
 			Object[] all = FindObjectsOfType(type);
 			return all.Length > 0 ? all[0] : null;
 		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
 		// Active objects in the scene (not prefabs), in creation order.
 		public static Object[] FindObjectsOfType(Type type)

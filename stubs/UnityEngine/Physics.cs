@@ -9,7 +9,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 	}
 
 	public class BoxCollider : Collider
@@ -26,32 +25,23 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public struct ContactPoint
 	{
 		public Vector3 point;
 		public Vector3 normal;
-		public Collider thisCollider;
-		public Collider otherCollider;
 	}
 
 	public class Collision
 	{
 		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts = new ContactPoint[0];
-		public Collider collider;
-		public Rigidbody rigidbody;
-		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
-
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 
 	public static class Physics
 	{
-		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+		internal static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
 
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
 		{
@@ -76,17 +66,6 @@ namespace UnityEngine
 			}
 			return found;
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, -5); }
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, -5); }
-		public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray, out h, distance, -5); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask)
-		{
-			return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance)
-		{
-			return Raycast(new Ray(origin, direction), out hit, distance, -5);
-		}
 	}
 
 	public class Rigidbody : Component
@@ -103,23 +82,9 @@ namespace UnityEngine
 		[NotCloned] internal int restSteps;
 		[NotCloned] internal float awakeTime;
 
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-		public void AddForce(Vector3 force, ForceMode mode) { velocity += Change(force, mode, mass); WakeUp(); }
-		// torque acts on a unit cube's inertia (mass / 6)
-		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-		public void AddTorque(Vector3 torque, ForceMode mode) { angularVelocity += Change(torque, mode, mass / 6f); WakeUp(); }
-
-		static Vector3 Change(Vector3 f, ForceMode mode, float m)
-		{
-			float dt = Time.fixedDeltaTime;
-			switch (mode) {
-			case ForceMode.Impulse: return f / m;
-			case ForceMode.VelocityChange: return f;
-			case ForceMode.Acceleration: return f * dt;
-			default: return f * (dt / m);
-			}
-		}
+		// a force acts for one fixed step; torque acts on a unit cube's inertia (mass / 6)
+		public void AddForce(Vector3 force) { velocity += force * (Time.fixedDeltaTime / mass); WakeUp(); }
+		public void AddTorque(Vector3 torque) { angularVelocity += torque * (Time.fixedDeltaTime * 6f / mass); WakeUp(); }
 
 		public void Sleep() { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; restSteps = 0; }
 		public bool IsSleeping() { return sleeping; }
@@ -167,7 +132,7 @@ namespace UnityEngine
 				if (!rb.touching && impact.y < -0.5f) {
 					Collision hit = new Collision { relativeVelocity = -impact };
 					Vector3 p = new Vector3(t.position.x, Floor, t.position.z);
-					hit.contacts = new ContactPoint[] { new ContactPoint { point = p, normal = Vector3.up, thisCollider = rb.GetComponent<Collider>() } };
+					hit.contacts = new ContactPoint[] { new ContactPoint { point = p, normal = Vector3.up } };
 					rb.gameObject.SendMessage("OnCollisionEnter", hit, SendMessageOptions.DontRequireReceiver);
 				}
 			}

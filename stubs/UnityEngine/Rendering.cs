@@ -9,20 +9,21 @@ namespace UnityEngine
 		Material shared;
 		[NotCloned] bool ownsMaterial;   // `material` makes this renderer's own copy once, like Unity
 
-		public Material sharedMaterial { get { return shared; } set { shared = value; ownsMaterial = false; } }
+		// Nothing is drawn, so a renderer without a material gets a plain one rather than null.
+		public Material sharedMaterial {
+			get { if (shared == null) shared = new Material { name = "Default-Diffuse" }; return shared; }
+			set { shared = value; ownsMaterial = false; }
+		}
 		public Material material {
 			get {
-				if (shared != null && !ownsMaterial) {
-					shared = new Material(shared);
+				if (!ownsMaterial) {
+					shared = shared == null ? new Material { name = "Default-Diffuse" } : new Material(sharedMaterial);
 					ownsMaterial = true;
 				}
 				return shared;
 			}
 			set { shared = value; ownsMaterial = true; }
 		}
-		public Material[] materials { get { return new Material[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-		public Material[] sharedMaterials { get { return new Material[] { shared }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		// World-space box: from the TextMesh text, else the mesh, else a unit quad.
 		public Bounds bounds {
@@ -75,8 +76,6 @@ namespace UnityEngine
 			verts = new Vector3[0]; norms = new Vector3[0]; uvs = new Vector2[0]; uvs2 = new Vector2[0];
 			cols = new Color[0]; tris = new int[0];
 		}
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 		public Bounds bounds {
 			get {
 				if (verts.Length == 0) return new Bounds();
@@ -88,23 +87,16 @@ namespace UnityEngine
 		internal Mesh Copy() { Mesh m = (Mesh)MemberwiseClone(); m.name = name; return m; }
 	}
 
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { Shader s = new Shader(); s.name = name; return s; }
-	}
-
 	public class Material : Object
 	{
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset = Vector2.zero;
-		public Vector2 mainTextureScale = Vector2.one;
-		public Shader shader;
-		public Material(Shader shader) { this.shader = shader; }
+		public Vector2 mainTextureScale = new Vector2(1, 1);
 		public Material(Material source)
 		{
 			name = source.name;
-			color = source.color; mainTexture = source.mainTexture; shader = source.shader;
+			color = source.color; mainTexture = source.mainTexture;
 			mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale;
 		}
 		public Material() { }
@@ -113,8 +105,8 @@ namespace UnityEngine
 	public class Texture : Object
 	{
 		protected int w, h;
-		public int width { get { return w; } set { w = value; } }
-		public int height { get { return h; } set { h = value; } }
+		public int width { get { return w; } }
+		public int height { get { return h; } }
 		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
 	}
@@ -122,17 +114,15 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		Color[] pixels;
-		public TextureFormat format = TextureFormat.ARGB32;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
-			w = width; h = height; this.format = format;
+			w = width; h = height;
 			pixels = new Color[Math.Max(0, width * height)];
 		}
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
 		public Color GetPixel(int x, int y) { return x >= 0 && y >= 0 && x < w && y < h ? pixels[y * w + x] : Color.clear; }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 	}
 
 	public class Font : Object
@@ -162,8 +152,6 @@ namespace UnityEngine
 		public float characterSize = 1f;
 		public float lineSpacing = 1f;
 		public float offsetZ;
-		public float tabSize = 4f;
-		public bool richText = true;
 		public Color color = Color.white;
 
 		internal Bounds LocalBox(Transform t)
@@ -183,8 +171,6 @@ namespace UnityEngine
 	public class GUIText : Behaviour
 	{
 		public string text = "";
-		public Font font;
-		public Material material;
 	}
 
 	static class Geometry

@@ -33,15 +33,14 @@ namespace UnityEngine
 			}
 		}
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static Object Load(string path, Type type)
+		public static Object Load(string path)
 		{
 			if (index == null) BuildIndex();
 			List<string> files;
 			if (path == null || !index.TryGetValue(path.Trim('/').ToLowerInvariant(), out files)) return null;
 			foreach (string file in files) {
 				Object o = LoadFile(file);
-				if (o != null && type.IsInstanceOfType(o)) return o;
+				if (o != null) return o;
 			}
 			return null;
 		}
@@ -105,7 +104,7 @@ namespace UnityEngine
 	}
 
 	// Reads local files only (file:// URLs or plain paths); anything else ends with an error.
-	public class WWW : IDisposable
+	public class WWW
 	{
 		public readonly string url;
 		byte[] data;
@@ -121,12 +120,8 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public string error { get { return failure; } }
-		public byte[] bytes { get { return data ?? new byte[0]; } }
 		public string text { get { return data == null ? "" : Resources.Text(data); } }
 		public Texture2D texture { get { return data == null ? new Texture2D(2, 2) : Resources.ImageFile(data); } }
-		public void LoadImageIntoTexture(Texture2D tex) { Texture2D t = texture; tex.width = t.width; tex.height = t.height; }
-		public void Dispose() { }
 	}
 }

@@ -9,7 +9,8 @@ using System.Collections;
 // Rules:
 // - Picking up an item the character already has adds to its quantity; a pickup that names slots sets
 //   the item's slots. Quantities stay between 0 and slots (no upper bound when slots is 0).
-//   A new item gets the next pickup order. Every pickup is reported to BBAchievementController.
+//   A new item gets the next pickup order. Pickups of the game's character (BBGameController.instance.character)
+//   are reported to BBAchievementController.
 // - The most recently picked up (or used) item of each equipment type is equipped. Equipped items, and
 //   carried items that are not equipment (buffs, ailments, perks...), add their bonusValue to the stat
 //   named by bonusID; refreshStats recomputes this from each stat's preBonusQuantity.
@@ -119,9 +120,18 @@ public class BBCharacter {
 			changeQuantity(carried, item.quantity);
 		}
 		
+		reportPickup(item.gameID);
+	}
+	
+	// achievements count what the player's character picks up, not the characters the GAP tester walks
+	private void reportPickup(string gameID) {
+		BBGameController game = BBGameController.instance;
+		if (game == null || game.character != this) {
+			return;
+		}
 		BBAchievementController achievements = BBAchievementController.instance;
 		if (achievements != null) {
-			achievements.didPickup(item.gameID, this);
+			achievements.didPickup(gameID, this);
 		}
 	}
 	
