@@ -36,9 +36,9 @@ public static partial class Scenes
 	// The parts other helpers add to the page scenes (page: the PageUI object, around (0, 3000)).
 	static partial void AddPageParts(GameObject page, GameObject popupController)
 	{
-		// TODO: InventoryPageParts(page);   (inventory helper: BBInventoryCreator for BBShowInventory)
-		// TODO: BookmarkPageParts(page);    (saves helper: the prefabs of the BBBookmarkController on "BookmarkController")
-		// TODO: SettingsPageParts(page);    (settings helper)
+		InventoryPageParts(page);
+		BookmarkPageParts(page);
+		SettingsPageParts(page);
 	}
 
 	static void MakePagePrefabs()

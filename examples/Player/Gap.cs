@@ -32,7 +32,7 @@ public static partial class Scenes
 		Controllers(camera);
 
 		Build.Add<BBTestParser>(Build.Obj("TestParser"));
-		Build.Add<BBTestTags>(Build.Obj("TestTags")).bookPrefix = "GA1_160";
+		Build.Add<BBTestTags>(Build.Obj("TestTags")).bookPrefix = "TagTest";
 
 		GameObject saveFile = Build.Obj("TestSaveFile");
 		Build.Add<GUIText>(saveFile);

@@ -25,10 +25,10 @@ public static partial class Scenes
 		popups.popupPlacement3 = new Vector3(-7000, 0, 0);
 
 		// the popups the other parts bring (their own files)
-		// TODO: SettingsPopup(popups);        (settings helper: settingsPopupPrefab)
-		// TODO: BookmarkPopups(popups);       (saves helper: bookmarksPopupPrefab)
-		// TODO: AchievementPopup(popups);     (saves helper: achievementPopupPrefab)
-		// TODO: CombatOptionsPopup(popups);   (inventory helper: combatOptionsPopupPrefab)
+		SettingsPopup(popups);
+		BookmarkPopups(popups);
+		AchievementPopup(popups);
+		CombatOptionsPopup(popups);
 	}
 
 	static partial void AddLinkPopups(BBRollDispatch dispatch)
@@ -79,9 +79,10 @@ public static class Popups
 		textInput = Engine.CreatePrefab("TextInputPopup");
 		BBTextInputPopup input = Window<BBTextInputPopup>(textInput, true);
 		input.button.name = "InputButton";
-		input.inputBox = Build.Sprite("InputBox", textInput, "popupBackdrop", 0, 0, 10).gameObject;
-		input.inputBox.GetComponent<BBSpriteController>().pixelWidth = buttonWidth;
-		input.inputBox.GetComponent<BBSpriteController>().pixelHeight = input.inputFieldHeight;
+		BBSpriteController box = Build.Sprite("InputBox", textInput, "popupBackdrop", 0, 0, 10);
+		box.pixelWidth = buttonWidth;
+		box.pixelHeight = input.inputFieldHeight;
+		input.inputBox = box.gameObject;
 		TextMesh typed = Build.Text("InputField", textInput, "", -buttonWidth / 2 + 10, 0, textSize + 4, TextAnchor.MiddleLeft);
 		input.inputField = Build.Add<BBAutoSizeText>(typed.gameObject);
 		input.inputField.width = (int)buttonWidth - 20;

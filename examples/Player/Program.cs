@@ -1,6 +1,6 @@
 // The Player plays Unity's part for BookBuddy: it builds each scene the code loads by name out of the
 // project's own components (Scenes.cs), runs the frame loop, and reads commands from standard input:
-//   tap NAME | key KEYCODE | type TEXT | wait SECONDS | screen | quit
+//   tap NAME | drag NAME DX DY | key KEYCODE | type TEXT | wait SECONDS | screen | quit
 // The first argument names the first scene: mainMenu (default), GAP, or test.
 using System;
 using System.Collections.Generic;
@@ -32,6 +32,7 @@ public static class Program
 			switch (command)
 			{
 				case "tap": Tap(argument); break;
+				case "drag": Drag(argument); break;
 				case "key": Key(argument); break;
 				case "type": Engine.TypeText(argument.Replace("\\n", "\n").Replace("\\b", "\b")); Engine.Frame(); Engine.Frame(); break;
 				case "wait": Run(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture)); break;
@@ -79,26 +80,68 @@ public static class Program
 	// Presses and releases the mouse on the centre of the active object of that name, as seen by its camera.
 	static void Tap(string name)
 	{
-		GameObject target = Engine.sceneObjects.LastOrDefault(go => go.name == name && IsShown(go) && go.collider != null && go.collider.enabled);
-		if (target == null) target = Engine.sceneObjects.LastOrDefault(go => go.name == name && IsShown(go));
+		Vector3 point;
+		if (!ScreenPoint(name, "tap", out point)) return;
+		Engine.SetMouse(point, true);
+		Engine.Frame();
+		Engine.SetMouse(point, false);
+		Engine.Frame();
+		Engine.Frame();
+	}
+
+	// Presses on the centre of the object of that name, moves the mouse DX DY screen pixels over five frames
+	// (y up, as Unity's mouse position), and releases it there: a drag, as a scroll list sees it.
+	static void Drag(string argument)
+	{
+		string[] words = argument.Split(' ');
+		float dx, dy;
+		if (words.Length < 3 || !float.TryParse(words[words.Length - 2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dx)
+			|| !float.TryParse(words[words.Length - 1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dy))
+		{
+			Console.WriteLine("drag NAME DX DY: " + argument);
+			return;
+		}
+		Vector3 point;
+		if (!ScreenPoint(string.Join(" ", words, 0, words.Length - 2), "drag", out point)) return;
+		Engine.SetMouse(point, true);
+		Engine.Frame();
+		for (int i = 1; i <= 5; i++)
+		{
+			Engine.SetMouse(point + new Vector3(dx, dy, 0) * (i / 5f), true);
+			Engine.Frame();
+		}
+		Engine.SetMouse(point + new Vector3(dx, dy, 0), false);
+		Engine.Frame();
+		Engine.Frame();
+	}
+
+	// The screen point of the centre of the active object of that name (a shown sprite's collider first), as seen by its camera.
+	static bool ScreenPoint(string name, string command, out Vector3 point)
+	{
+		point = Vector3.zero;
+		GameObject target = Engine.sceneObjects.LastOrDefault(go => go.name == name && IsShown(go) && !HiddenSprite(go) && go.collider != null && go.collider.enabled);
+		if (target == null) target = Engine.sceneObjects.LastOrDefault(go => go.name == name && IsShown(go) && !HiddenSprite(go));
 		if (target == null)
 		{
-			Console.WriteLine("nothing to tap: " + name);
-			return;
+			Console.WriteLine("nothing to " + command + ": " + name);
+			return false;
 		}
 		Vector3 centre = target.collider != null ? target.collider.bounds.center : target.transform.position;
 		Camera camera = CameraShowing(centre);
 		if (camera == null)
 		{
 			Console.WriteLine("off screen: " + name);
-			return;
+			return false;
 		}
-		Vector3 point = camera.WorldToScreenPoint(centre);
-		Engine.SetMouse(point, true);
-		Engine.Frame();
-		Engine.SetMouse(point, false);
-		Engine.Frame();
-		Engine.Frame();
+		point = camera.WorldToScreenPoint(centre);
+		return true;
+	}
+
+	// BBSpriteController.hide leaves the object active (on layer 2, out of the touch mask): it is not on screen.
+	static bool HiddenSprite(GameObject go)
+	{
+		BBSpriteController sprite = (BBSpriteController)go.GetComponent(typeof(BBSpriteController));
+		return sprite != null && sprite.hidden;
 	}
 
 	static bool IsShown(GameObject go)
@@ -146,7 +189,12 @@ public static class Program
 				if (printed.Contains(go) || !IsShown(go) || !Sees(camera, go.transform.position)) continue;
 				string shown = Shown(go);
 				BBInlineImage image = (BBInlineImage)go.GetComponent(typeof(BBInlineImage));
-				if (shown == null && image != null) shown = "[image " + image.imageName + "]";
+				if (shown == null && image != null)
+				{
+					// an image shown bigger or smaller than laid out (zoomed) says by how much
+					float zoom = image.finalWidth == 0 ? 1 : go.transform.lossyScale.x / image.finalWidth;
+					shown = "[image " + image.imageName + (Mathf.Abs(zoom - 1) < 0.01f ? "" : " x" + zoom.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)) + "]";
+				}
 				if (shown == null) continue;
 				printed.Add(go);
 				items.Add(new KeyValuePair<Vector3, string>(camera.WorldToScreenPoint(go.transform.position), shown));
@@ -172,6 +220,11 @@ public static class Program
 		if (text != null && go.renderer != null && go.renderer.enabled && !string.IsNullOrEmpty(text.text))
 		{
 			return text.text.Replace("\n", " ");
+		}
+		GUIText guiText = go.guiText;
+		if (guiText != null && guiText.enabled && !string.IsNullOrEmpty(guiText.text))
+		{
+			return guiText.text.Replace("\n", " ");
 		}
 		BBSpriteController sprite = (BBSpriteController)go.GetComponent(typeof(BBSpriteController));
 		if (sprite != null && !sprite.hidden && !string.IsNullOrEmpty(sprite.atlasKey))

@@ -123,6 +123,7 @@ public class BBGenericRollController : MonoBehaviour
 
 		diceThrower.setDiceColorKey(colorKey);
 		diceThrower.rollDelegate = gameObject;
+		diceThrower.delegateMessage = "rollDidFinishWithValues";
 		diceThrower.throwDice(diceCount);
 	}
 

@@ -44,7 +44,12 @@ public class BBFFCombatRollController : BBCombatRollController
 
 	public void rollPlayerAttack()
 	{
+		if (fightOver())
+		{
+			return;
+		}
 		rollCount++;
+		roundCount++;
 		rollForAttacks();
 	}
 
@@ -190,7 +195,8 @@ public class BBFFCombatRollController : BBCombatRollController
 
 	public bool fightOver()
 	{
-		return true;
+		resetPopup();
+		return checkCombatOver();
 	}
 
 	public void finishLuckyAttack(ArrayList rolledResults)

@@ -460,6 +460,7 @@ public class BBCombatRollController : BBGenericRollController
 	}
 	
 	public void drawCombat() {
+		resetPopup();
 		rollInfo["outcome"] = "DRAW";
 		
 		BBCombatSide cSide = round.currentSide;
@@ -538,7 +539,7 @@ public class BBCombatRollController : BBGenericRollController
 		roundCount = 1;
 		maxRoundCount = 999;
 		if (rollLink.record["rounds"]!=null){
-			maxRoundCount = (int)rollLink.record["rounds"];
+			maxRoundCount = BBSystemHelper.intFromHashObject(rollLink.record["rounds"]);
 		}
 		
 		round = new BBCombatRound();

@@ -4,7 +4,7 @@ public class BBJumpToSectionAction : MonoBehaviour {
 	
 	void doTouchUp(){
 		
-		if(Application.loadedLevelName != "GamePage"){
+		if(Application.loadedLevelName != "gamePage"){
 			BBPopupController.instance.popupSingleButton("Jump to section only works within the book" , "Bummer" , "nop" , gameObject);
 			return;
 		}
