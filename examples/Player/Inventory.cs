@@ -181,13 +181,7 @@ public static partial class Scenes
 		GameObject go = Engine.CreatePrefab("CombatOptionsPopup");
 
 		// the popup's camera, made when the list first shows: it pops open and closed (BBPopupPopper)
-		GameObject cameraPrefab = Engine.CreatePrefab("CombatOptionsCamera");
-		cameraPrefab.transform.position = new Vector3(0, 0, -100);
-		Camera camera = Build.Add<Camera>(cameraPrefab);
-		camera.orthographic = true;
-		camera.orthographicSize = 512;
-		camera.depth = 10;
-		Build.Add<BBPopupPopper>(cameraPrefab).cameraToPop = camera;
+		GameObject cameraPrefab = Popups.PopupCamera("CombatOptionsCamera");
 
 		// a close button row: BBSettingsList.placeButton makes the list its delegate
 		GameObject closeRow = Engine.CreatePrefab("CloseOptionsRow");

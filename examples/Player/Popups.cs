@@ -53,14 +53,7 @@ public static class Popups
 	{
 		if (popupCamera != null) return;
 
-		// the camera each popup window instantiates and BBPopupPopper pops open around it
-		popupCamera = Engine.CreatePrefab("PopupCamera");
-		popupCamera.transform.position = new Vector3(0, 0, -100);
-		Camera camera = Build.Add<Camera>(popupCamera);
-		camera.orthographic = true;
-		camera.orthographicSize = 512;
-		camera.depth = 10;
-		Build.Add<BBPopupPopper>(popupCamera).cameraToPop = camera;
+		popupCamera = PopupCamera("PopupCamera");
 
 		// the buttons a multi-button popup adds after its first
 		windowButton = Engine.CreatePrefab("PopupButton");
@@ -100,6 +93,19 @@ public static class Popups
 		Build.Add<BBRiddleLinkController>(riddleLink);
 	}
 
+	// The camera prefab each popup window instantiates and BBPopupPopper pops open around it.
+	public static GameObject PopupCamera(string name)
+	{
+		GameObject go = Engine.CreatePrefab(name);
+		go.transform.position = new Vector3(0, 0, -100);
+		Camera camera = Build.Add<Camera>(go);
+		camera.orthographic = true;
+		camera.orthographicSize = 512;
+		camera.depth = 10;
+		Build.Add<BBPopupPopper>(go).cameraToPop = camera;
+		return go;
+	}
+
 	// A popup window: its frame, the text (BBMultiLineText), and a button unless it has none.
 	static T Window<T>(GameObject go, bool withButton) where T : BBOneButtonPopupWindow
 	{
@@ -130,7 +136,7 @@ public static class Popups
 	}
 
 	// A BBFrameMaker round a backdrop sprite; window frames have corners and edges, button frames only the backdrop.
-	static BBFrameMaker Frame(GameObject go, float width, float height, string backdropKey, bool edges)
+	public static BBFrameMaker Frame(GameObject go, float width, float height, string backdropKey, bool edges)
 	{
 		BBFrameMaker frame = Build.Add<BBFrameMaker>(go);
 		frame.width = width;

@@ -91,24 +91,23 @@ public static partial class Scenes
 		Build.Label("Title", null, "bookTitle", 0, 380, 30);
 		Build.Label("Subtitle", null, "bookSubtitle", 0, 320, 16);
 
-		GameObject play = Build.Button("PlayButton", null, "menuButton", 0, 150);
-		BBCheckPlayerStateAction autoPlay = Build.Add<BBCheckPlayerStateAction>(play);
-		autoPlay.bookPrefixKey = "gamebookPrefix";
-		autoPlay.sceneToLoad = "gamePage";
-		autoPlay.isGameBook = true;
-		Build.Add<BBMenuButton>(play);
-		Build.Label("ContinueText", null, "menu continue", 0, 150, 14);
-
-		GameObject restart = Build.Button("RestartButton", null, "menuButton", 0, 50);
-		BBCheckPlayerStateAction autoRestart = Build.Add<BBCheckPlayerStateAction>(restart);
-		autoRestart.bookPrefixKey = "gamebookPrefix";
-		autoRestart.sceneToLoad = "gamePage";
-		autoRestart.isGameBook = true;
-		autoRestart.forceRestart = true;
-		Build.Add<BBMenuButton>(restart);
-		Build.Label("RestartText", null, "menu new game", 0, 50, 14);
+		BookButton("PlayButton", "ContinueText", "menu continue", 150, false);
+		BookButton("RestartButton", "RestartText", "menu new game", 50, true);
 
 		AddMenuButtons(camera.gameObject, popupController);
+	}
+
+	// A menu button opening the game book (BBCheckPlayerStateAction): where the character stands, or anew.
+	static void BookButton(string name, string labelName, string labelKey, float y, bool forceRestart)
+	{
+		GameObject button = Build.Button(name, null, "menuButton", 0, y);
+		BBCheckPlayerStateAction action = Build.Add<BBCheckPlayerStateAction>(button);
+		action.bookPrefixKey = "gamebookPrefix";
+		action.sceneToLoad = "gamePage";
+		action.isGameBook = true;
+		action.forceRestart = forceRestart;
+		Build.Add<BBMenuButton>(button);
+		Build.Label(labelName, null, labelKey, 0, y, 14);
 	}
 
 	// BBPopupController with its popup prefabs.

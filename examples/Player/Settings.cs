@@ -105,7 +105,8 @@ public static class SettingsParts
 		book.scaleFactor = 0.6f;
 
 		settingsPopup = Engine.CreatePrefab("SettingsPopup");
-		BBFrameMaker frame = Frame(Build.Obj("SettingsFrame", settingsPopup, 0, 0));
+		// the frame: corners, edges and a backdrop behind the rows
+		BBFrameMaker frame = Popups.Frame(Build.Obj("SettingsFrame", settingsPopup, 0, 0), listWidth, listHeight, "popupBackdrop", true);
 		GameObject listObject = Build.Obj("SettingsList", settingsPopup, 0, 0);
 		BBPopupBacking list = Build.Add<BBPopupBacking>(listObject);
 		list.popupCameraPrefab = Popups.popupCamera;
@@ -133,26 +134,6 @@ public static class SettingsParts
 		// The restart question sends "restartBook" to the list: BBSettingsList loads the book cover scene,
 		// and this action (the main menu's New Adventure) first puts the difficulty book in it.
 		Build.Add<BBCheckPlayerStateAction>(listObject).forceRestart = true;
-	}
-
-	// The popup's frame: corners, edges and a backdrop behind the rows.
-	static BBFrameMaker Frame(GameObject go)
-	{
-		BBFrameMaker frame = Build.Add<BBFrameMaker>(go);
-		frame.width = listWidth;
-		frame.height = listHeight;
-		frame.backdrop = Build.Sprite("Backdrop", go, "popupBackdrop", 0, 0, 50).gameObject;
-		frame.NE_Fancy = Build.Sprite("FancyNE", go, "frameFancyNE", 0, 0);
-		frame.SW_Fancy = Build.Sprite("FancySW", go, "frameFancySW", 0, 0);
-		frame.NE_Corner = Build.Sprite("CornerNE", go, "frameCornerNE", 0, 0);
-		frame.NW_Corner = Build.Sprite("CornerNW", go, "frameCornerNW", 0, 0);
-		frame.SE_Corner = Build.Sprite("CornerSE", go, "frameCornerSE", 0, 0);
-		frame.SW_Corner = Build.Sprite("CornerSW", go, "frameCornerSW", 0, 0);
-		frame.N_Edge = Build.Sprite("EdgeN", go, "frameEdgeN", 0, 0);
-		frame.S_Edge = Build.Sprite("EdgeS", go, "frameEdgeS", 0, 0);
-		frame.E_Edge = Build.Sprite("EdgeE", go, "frameEdgeE", 0, 0);
-		frame.W_Edge = Build.Sprite("EdgeW", go, "frameEdgeW", 0, 0);
-		return frame;
 	}
 
 	// The list's title between two header hands (BBMenuHeaderLayoutController).

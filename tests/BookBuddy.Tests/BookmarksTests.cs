@@ -1,29 +1,18 @@
-using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static PlayerRun;
 
 // J10 (bookmarks and saves) and J11 (achievements and gallery) through the Player.
 public class BookmarksTests
 {
-	const string Autosave = "savegames_BBAutosaveBookmarkNameKey";
-	const string Continue = "tap AutoPlay_Continue\nwait 3\n";
-
-	// An autosave holding a created character standing at the section (not yet visited), with more items.
-	static void CharacterAt(PlayerRun run, int section, string items)
+	// An autosave holding a created character with vitality and fitness at the section (not yet visited), with one more item.
+	static PlayerRun Seed(PlayerRun run, int section, string item)
 	{
-		File.WriteAllText(Path.Combine(run.saves, Autosave), "{\"currentSectionID\":" + section + ",\"inventory\":["
-			+ "{\"gameID\":\"CharacterFullyCreated\",\"type\":\"hidden\",\"quantity\":1,\"preBonusQuantity\":1,\"pickupOrder\":1},"
-			+ "{\"gameID\":\"vitality\",\"type\":\"lifeStat\",\"quantity\":20,\"preBonusQuantity\":20,\"slots\":20,\"pickupOrder\":2},"
-			+ "{\"gameID\":\"fitness\",\"type\":\"talentStat\",\"quantity\":10,\"preBonusQuantity\":10,\"slots\":10,\"pickupOrder\":3}," + items + "]}");
-	}
-
-	static string[] Screens(string output)
-	{
-		return output.Split("== screen: ").Skip(1).ToArray();
+		return run.AutosaveCharacter("Tester", section, Item("vitality", "lifeStat", "Vitality", 20, 20, 3), Item("fitness", "talentStat", "Fitness", 10, 10, 4), item);
 	}
 
 	// J10: a bookmark placed at section 1 is saved as "Section 1" and spends one of the two bookmarks; after
@@ -33,8 +22,7 @@ public class BookmarksTests
 	[Fact]
 	public void BookmarksSaveTheCharacterAndBringItBack()
 	{
-		PlayerRun run = new PlayerRun();
-		CharacterAt(run, 1, "{\"gameID\":\"bookmark\",\"type\":\"bookmark\",\"quantity\":2,\"preBonusQuantity\":2,\"pickupOrder\":4}");
+		PlayerRun run = Seed(new PlayerRun(), 1, Item("bookmark", "bookmark", "Bookmark", 2, 0, 5));
 		string output = run.Play(Continue + "tap BookmarkButton\nwait 1.5\nscreen\ntap Place it\nwait 3\nkey Alpha1\nwait 3\n"
 			+ "key Menu\nwait 1\ntap BookmarksButton\nwait 1.5\nscreen\ntap LoadBookmarkButton\nwait 1.5\ntap Yes\nwait 3\nscreen\n"
 			+ "key Alpha1\nwait 3");
@@ -48,8 +36,7 @@ public class BookmarksTests
 
 		Assert.Contains("\nThe village square is muddy", Screens(run.Play(Continue + "screen")).Last());
 
-		string autosave = Path.Combine(run.saves, Autosave);
-		File.WriteAllText(autosave, new Regex("\"inventory\":\\s*\\[").Replace(File.ReadAllText(autosave),
+		File.WriteAllText(run.autosaveFile, new Regex("\"inventory\":\\s*\\[").Replace(File.ReadAllText(run.autosaveFile),
 			"$0{\"gameID\":\"BBCharacterIsDead\",\"type\":\"hidden\",\"quantity\":1,\"preBonusQuantity\":1},", 1));
 		output = run.Play(Continue + "screen\ntap Last bookmark\nwait 4\nscreen");
 
@@ -64,15 +51,14 @@ public class BookmarksTests
 	[Fact]
 	public void AchievementsAreGainedOnceAndShownWithTheGallery()
 	{
-		const string lantern = "{\"gameID\":\"Lantern\",\"type\":\"misc\",\"quantity\":1,\"preBonusQuantity\":1,\"pickupOrder\":4}";
-		PlayerRun run = new PlayerRun();
-		CharacterAt(run, 14, lantern);
+		string lantern = Item("Lantern", "misc", "Lantern", 1, 0, 5);
+		PlayerRun run = Seed(new PlayerRun(), 14, lantern);
 		string output = run.Play(Continue + "key Alpha4\nwait 3\nscreen\ntap PopupButton\nwait 2");
 
 		Assert.Contains("\nAchievement gained! Victor: You brought down the crown of the Tin Tower [frameFancyNE]\n", output);
 		Assert.Contains("\n[popupButton] Great!\n", output);
 
-		CharacterAt(run, 14, lantern);
+		Seed(run, 14, lantern);
 		output = run.Play(Continue + "key Alpha4\nwait 3\nkey Menu\nwait 1\ntap MenuButton\nwait 3\ntap AchievementsButton\nwait 1.5\nscreen\n"
 			+ "tap GalleryPicture\nwait 1\nscreen\ntap ZoomInButton\nwait 1\nscreen\ntap FullScreenImage(Clone)\nwait 1.5\nscreen");
 
@@ -93,15 +79,7 @@ public class BookmarkRulesTests
 {
 	public BookmarkRulesTests()
 	{
-		string data = Environment.GetEnvironmentVariable("BOOKBUDDY_GAME_DATA");
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); data == null && dir != null; dir = dir.Parent)
-		{
-			if (File.Exists(Path.Combine(dir.FullName, "src", "BookBuddy.csproj"))) data = Path.Combine(dir.FullName, "src");
-		}
-		if (Engine.dataPath != data) Engine.dataPath = data;
-		Engine.persistentDataPath = Path.Combine(Path.GetTempPath(), "bookbuddy-rules-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Engine.persistentDataPath);
-		if (BBConfigManager.instance == null) new GameObject("ConfigController").AddComponent(typeof(BBConfigManager));
+		GameData.Use();
 	}
 
 	// Saving moves the character's bookmarks to the unused count; each placed bookmark is a numbered save that

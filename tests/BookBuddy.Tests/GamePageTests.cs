@@ -1,43 +1,18 @@
-using System;
 using System.Collections;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static PlayerRun;
 
 // J2 open the book, J3 turn pages, J4 follow links: through the Player, from the main menu's Continue.
 public class GamePageTests
 {
-	// A Player whose autosave holds a created character standing at the section (not yet visited).
-	static PlayerRun CharacterAt(int section)
-	{
-		PlayerRun run = new PlayerRun();
-		File.WriteAllText(Path.Combine(run.saves, "savegames_BBAutosaveBookmarkNameKey"), "{\"currentSectionID\":" + section + ",\"inventory\":["
-			+ "{\"gameID\":\"CharacterFullyCreated\",\"type\":\"hidden\",\"quantity\":1,\"preBonusQuantity\":1,\"pickupOrder\":1},"
-			+ "{\"gameID\":\"playerName\",\"type\":\"playerName\",\"name\":\"Tester\",\"quantity\":1,\"preBonusQuantity\":1,\"pickupOrder\":2}]}");
-		return run;
-	}
-
-	static BBCharacter Autosaved(PlayerRun run)
-	{
-		string json = File.ReadAllText(Path.Combine(run.saves, "savegames_BBAutosaveBookmarkNameKey"));
-		return new BBCharacter((Hashtable)BBJSONParser.JsonDecode(json));
-	}
-
-	// each "screen" of the output: the scene's name, then its lines
-	static string[] Screens(string output)
-	{
-		return output.Split("== screen: ").Skip(1).ToArray();
-	}
-
 	// the scene's name and the first word of the header: the section's display number
 	static string SceneAndNumber(string screen)
 	{
 		string[] lines = screen.Split('\n');
 		return lines[0] + " " + lines[1].Split(' ')[0];
 	}
-
-	const string Continue = "tap AutoPlay_Continue\nwait 3\n";
 
 	// J2: a new player is sent to the difficulty book; a created character opens the book at its section,
 	// laid out in pages, with the section's display number and the page markers.
@@ -87,7 +62,7 @@ public class GamePageTests
 		Assert.Contains("\nIf you answered the riddle correctly, turn to 19 [linkBlockOff]\n", inn);
 		Assert.Contains("\nOtherwise you may go back out to the square: turn to 27 [linkArrowOff]\n", inn);
 
-		BBCharacter saved = Autosaved(run);
+		BBCharacter saved = new BBCharacter(run.Autosave());
 		Assert.Equal(4, saved.currentSectionID);
 		Assert.Equal(9, saved.inventoryItemQuantity("currency"));
 		Assert.True(saved.carryingItem("YouAreDrunk"));
@@ -110,7 +85,7 @@ public class GamePageTests
 		Assert.Contains("OpenURL http://bookbuddy.example/review\nOpenURL http://bookbuddy.example/report-a-problem\n"
 			+ "OpenURL http://bookbuddy.example/books\nOpenURL http://bookbuddy.example/books/ga1\n", output);
 		Assert.StartsWith("mainMenu\n", Screens(output).Last());
-		Assert.True(Autosaved(run).isDead());
+		Assert.True(new BBCharacter(run.Autosave()).isDead());
 	}
 }
 
@@ -120,15 +95,7 @@ public class GamePageRulesTests
 {
 	public GamePageRulesTests()
 	{
-		string data = Environment.GetEnvironmentVariable("BOOKBUDDY_GAME_DATA");
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); data == null && dir != null; dir = dir.Parent)
-		{
-			if (File.Exists(Path.Combine(dir.FullName, "src", "BookBuddy.csproj"))) data = Path.Combine(dir.FullName, "src");
-		}
-		Engine.dataPath = data;
-		Engine.persistentDataPath = Path.Combine(Path.GetTempPath(), "bookbuddy-rules-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Engine.persistentDataPath);
-		if (BBConfigManager.instance == null) new GameObject("ConfigController").AddComponent(typeof(BBConfigManager));
+		GameData.Use();
 	}
 
 	static BBSection Section(int id, string json)

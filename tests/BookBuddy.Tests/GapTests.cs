@@ -210,10 +210,7 @@ public class GapTests
 	// with its section tracker set up as GAPController.Start does.
 	static GAPController Gap(params string[] sections)
 	{
-		string src = Path.GetFullPath(Path.Combine(Here(), "..", "..", "src"));
-		if (Engine.dataPath != src) Engine.dataPath = src;
-		Engine.persistentDataPath = NewFolder();
-		if (UnityEngine.Object.FindObjectOfType(typeof(BBConfigManager)) == null) new GameObject("ConfigController").AddComponent(typeof(BBConfigManager));
+		GameData.Use();
 
 		string folder = NewFolder();
 		string map = "\"0\":\"0\"";

@@ -1,26 +1,16 @@
 using System.Collections;
-using System.IO;
 using System.Linq;
 using Xunit;
+using static PlayerRun;
 
 // J9 see the inventory: the sheet and the combat options, through the Player's game page.
 public class InventoryTests
 {
-	const string Continue = "tap AutoPlay_Continue\nwait 3\n";
-
-	static string Item(string gameID, string type, string name, int quantity, int slots, int order, string extra = "")
-	{
-		return "{\"gameID\":\"" + gameID + "\",\"type\":\"" + type + "\",\"name\":\"" + name + "\",\"quantity\":" + quantity
-			+ ",\"preBonusQuantity\":" + quantity + ",\"slots\":" + slots + ",\"pickupOrder\":" + order + extra + "}";
-	}
-
 	// A Player whose autosave holds Rowan at the troll's bridge (section 6), hurt, with a drink too many.
 	static PlayerRun Seed()
 	{
-		PlayerRun run = new PlayerRun();
 		string offense = ",\"bonusID\":\"offense\",\"bonusValue\":1";
-		string[] items = {
-			Item("CharacterFullyCreated", "hidden", "Character created", 1, 0, 1), Item("playerName", "playerName", "Rowan", 1, 0, 2),
+		return new PlayerRun().AutosaveCharacter("Rowan", 6,
 			Item("vitality", "lifeStat", "Vitality", 14, 20, 3), Item("fitness", "talentStat", "Fitness", 8, 12, 4),
 			Item("offense", "attackStat", "Offence", 4, 0, 5), Item("defense", "defendStat", "Defence", 4, 0, 6), Item("luck", "stat", "Luck", 3, 0, 7),
 			Item("StilettoDagger", "melee", "Stiletto Dagger", 1, 0, 8, offense), Item("ShortSword", "melee", "Short Sword", 1, 0, 9, offense),
@@ -28,17 +18,13 @@ public class InventoryTests
 			Item("Rope", "misc", "Rope", 1, 0, 11), Item("currency", "currency", "Gold", 10, 0, 12),
 			Item("HealingBalm", "healing", "Healing Balm", 2, 0, 13, ",\"statID\":\"vitality\",\"statValue\":4"),
 			Item("YouAreDrunk", "ailment", "Drunk", 1, 0, 14, ",\"bonusID\":\"fitness\",\"bonusValue\":-1"),
-			Item("MapNote", "knowledge", "Ivy note", 1, 0, 15), Item("Crown", "award", "Crown of the Tin Tower", 1, 0, 16)
-		};
-		File.WriteAllText(Path.Combine(run.saves, "savegames_BBAutosaveBookmarkNameKey"),
-			"{\"currentSectionID\":6,\"inventory\":[" + string.Join(",", items) + "],\"stash\":[]}");
-		return run;
+			Item("MapNote", "knowledge", "Ivy note", 1, 0, 15), Item("Crown", "award", "Crown of the Tin Tower", 1, 0, 16));
 	}
 
 	// each "screen" of the output, without the sheet's paper strips (roll base add-ons)
 	static string[] Screens(string output)
 	{
-		return output.Replace(" [inventoryAddon]", "").Replace("\n[inventoryAddon]", "").Split("== screen: ").Skip(1).ToArray();
+		return PlayerRun.Screens(output.Replace(" [inventoryAddon]", "").Replace("\n[inventoryAddon]", ""));
 	}
 
 	// J9: the inventory button slides the sheet in with the name, the stats (with their bonuses) and the items

@@ -1,6 +1,6 @@
 using System.Collections;
-using System.IO;
 using Xunit;
+using static PlayerRun;
 
 // J8 (trades, item links, riddles, input links) and J13 (popups and typed text) through the Player's game page.
 public class PopupsTests
@@ -19,19 +19,18 @@ public class PopupsTests
 			"key Alpha3\nwait 1.5\ntype harp\\n\nwait 2\ntap Try again\nwait 1.5\nscreen\ntype PIANO\\n\nwait 2\ntap PopupButton\nwait 2\n" +
 			"key Alpha1\nwait 3\nkey Alpha4\nwait 3\nscreen");
 
-		string[] screens = output.Split("== screen:");
-		Assert.Contains("Buy Rope Cost: Gold x5 A coil of strong hemp rope, forty feet long.", screens[1]);
-		Assert.Contains("Buy the rope from the pedlar [linkBlockOff]", screens[2]);
-		Assert.Contains("Take the old lantern from the well [linkRollOff]", screens[2]);
-		Assert.Contains("What has keys but opens no locks? Hint: It makes music.", screens[3]);
-		Assert.Contains("'Well met, Bob!", screens[4]);
-		Assert.Contains("If you answered the riddle correctly, turn to 19 [linkArrowOff]", screens[4]);
-		Hashtable items = Autosave(run);
-		Assert.Equal(4, Quantity(items, "currency"));
-		Assert.Equal(1, Quantity(items, "Rope"));
-		Assert.False(items.ContainsKey("Lantern"));
-		Assert.Equal(2, Quantity(items, "riddleInnPASS"));
-		Assert.Equal("Bob", ((Hashtable)items["playerName"])["name"]);
+		string[] screens = Screens(output);
+		Assert.Contains("Buy Rope Cost: Gold x5 A coil of strong hemp rope, forty feet long.", screens[0]);
+		Assert.Contains("Buy the rope from the pedlar [linkBlockOff]", screens[1]);
+		Assert.Contains("Take the old lantern from the well [linkRollOff]", screens[1]);
+		Assert.Contains("What has keys but opens no locks? Hint: It makes music.", screens[2]);
+		Assert.Contains("'Well met, Bob!", screens[3]);
+		Assert.Contains("If you answered the riddle correctly, turn to 19 [linkArrowOff]", screens[3]);
+		Assert.Equal(4, run.Quantity("currency"));
+		Assert.Equal(1, run.Quantity("Rope"));
+		Assert.Null(run.AutosavedItem("Lantern"));
+		Assert.Equal(2, run.Quantity("riddleInnPASS"));
+		Assert.Equal("Bob", run.AutosavedItem("playerName")["name"]);
 	}
 
 	// J13: Escape hides the page buttons and Menu brings them back (with a click), but not while a popup is up;
@@ -46,59 +45,29 @@ public class PopupsTests
 			"key Alpha3\nwait 1.5\nkey Escape\nwait 1\ntype harpx\nkey Backspace\nscreen\nkey Return\nwait 2\nscreen\n" +
 			"tap Give up\nwait 2\nscreen\ntap PopupButton\nwait 2\nscreen");
 
-		string[] screens = output.Split("== screen:");
-		Assert.DoesNotContain("[inventoryButton]", screens[1]);
-		Assert.Contains("[inventoryButton]", screens[2]);
-		Assert.DoesNotContain("Play buttonClick", screens[2]);
-		Assert.Contains("harp |", screens[3]);
-		Assert.Contains("Wrong! You have 2 guesses left.", screens[4]);
-		Assert.Contains("Try again", screens[4]);
-		Assert.Contains("Wrong! The answer escapes you.", screens[5]);
-		Assert.DoesNotContain("Wrong!", screens[6]);
-		Assert.Contains("Answer the innkeeper's riddle [linkBlockOff]", screens[6]);
-		Hashtable items = Autosave(run);
-		Assert.Equal(1, Quantity(items, "riddleInnFAIL"));
-		Assert.False(items.ContainsKey("riddleInnPASS"));
+		string[] screens = Screens(output);
+		Assert.DoesNotContain("[inventoryButton]", screens[0]);
+		Assert.Contains("[inventoryButton]", screens[1]);
+		Assert.DoesNotContain("Play buttonClick", screens[1]);
+		Assert.Contains("harp |", screens[2]);
+		Assert.Contains("Wrong! You have 2 guesses left.", screens[3]);
+		Assert.Contains("Try again", screens[3]);
+		Assert.Contains("Wrong! The answer escapes you.", screens[4]);
+		Assert.DoesNotContain("Wrong!", screens[5]);
+		Assert.Contains("Answer the innkeeper's riddle [linkBlockOff]", screens[5]);
+		Assert.Equal(1, run.Quantity("riddleInnFAIL"));
+		Assert.Null(run.AutosavedItem("riddleInnPASS"));
 
 		// in a fight (section 11) Escape brings the combat sheet's no-button popup, which closes by itself
-		screens = Seed(11).Play(Continue + "key Alpha1\nwait 3\nkey Escape\nwait 1.2\nscreen\nwait 3\nscreen").Split("== screen:");
-		Assert.Contains("The menu buttons are disabled during combat.", screens[1]);
-		Assert.DoesNotContain("The menu buttons are disabled during combat.", screens[2]);
+		screens = Screens(Seed(11).Play(Continue + "key Alpha1\nwait 3\nkey Escape\nwait 1.2\nscreen\nwait 3\nscreen"));
+		Assert.Contains("The menu buttons are disabled during combat.", screens[0]);
+		Assert.DoesNotContain("The menu buttons are disabled during combat.", screens[1]);
 	}
 
-	const string Continue = "tap AutoPlay_Continue\nwait 3\n";
-
-	// A Player run whose autosave (BBSavedGame's file, listed by BBSaveGamesController) holds a created
-	// character named Wanderer with 10 gold at the section.
+	// A Player run whose autosave holds a created character named Wanderer with 10 gold at the section.
 	static PlayerRun Seed(int section)
 	{
-		PlayerRun run = new PlayerRun();
-		string items = Item("CharacterFullyCreated", "hidden", "CharacterFullyCreated", 1) + "," + Item("playerName", "playerName", "Wanderer", 1) + "," +
-			Item("vitality", "lifeStat", "Vitality", 20) + "," + Item("fitness", "talentStat", "Fitness", 8) + "," +
-			Item("offense", "attackStat", "Offence", 3) + "," + Item("defense", "defendStat", "Defence", 3) + "," +
-			Item("currency", "currency", "Gold", 10) + "," + Item("section1", "section", "section1", 1);
-		File.WriteAllText(Path.Combine(run.saves, "savegames_BBAutosaveBookmarkNameKey"), "{\"currentSectionID\":" + section + ",\"inventory\":[" + items + "],\"stash\":[]}");
-		File.WriteAllText(Path.Combine(run.saves, "savegameNames"), "[\"BBAutosaveBookmarkNameKey\"]");
-		return run;
-	}
-
-	static string Item(string gameID, string type, string name, int quantity)
-	{
-		return "{\"gameID\":\"" + gameID + "\",\"type\":\"" + type + "\",\"name\":\"" + name + "\",\"quantity\":" + quantity + ",\"preBonusQuantity\":" + quantity + "}";
-	}
-
-	// The autosaved character's items by gameID.
-	static Hashtable Autosave(PlayerRun run)
-	{
-		Hashtable save = (Hashtable)BBJSONParser.JsonDecode(File.ReadAllText(Path.Combine(run.saves, "savegames_BBAutosaveBookmarkNameKey")));
-		Hashtable items = new Hashtable();
-		foreach (Hashtable item in (ArrayList)save["inventory"]) items[item["gameID"]] = item;
-		return items;
-	}
-
-	static int Quantity(Hashtable items, string gameID)
-	{
-		return BBSystemHelper.intFromHashObject(((Hashtable)items[gameID])["quantity"]);
+		return new PlayerRun().AutosaveCharacter("Wanderer", section, Fighter(20, 8, 3, 3));
 	}
 }
 

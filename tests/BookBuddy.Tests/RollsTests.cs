@@ -3,47 +3,19 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static PlayerRun;
 
 // J5 roll dice, J6 fight, J7 create a character: through the Player's game page.
 public class RollsTests
 {
-	const string Continue = "tap AutoPlay_Continue\nwait 3\n";
-
 	// A Player whose autosave holds a created character named Aria at the section, with plain section numbers
 	// and the given quickdice and cheat mode settings.
 	static PlayerRun Seed(int section, int vitality, bool quickdice, bool cheats)
 	{
-		PlayerRun run = new PlayerRun();
-		string items = Item("CharacterFullyCreated", "hidden", "Character created", 1) + "," + Item("playerName", "playerName", "Aria", 1) + "," +
-			Item("vitality", "lifeStat", "Vitality", vitality) + "," + Item("fitness", "talentStat", "Fitness", 10) + "," +
-			Item("offense", "attackStat", "Offence", 2) + "," + Item("defense", "defendStat", "Defence", 2) + "," +
-			Item("currency", "currency", "Gold", 10) + "," + Item("section1", "section", "section1", 1);
-		File.WriteAllText(Path.Combine(run.saves, "savegames_BBAutosaveBookmarkNameKey"), "{\"currentSectionID\":" + section + ",\"inventory\":[" + items + "],\"stash\":[]}");
-		File.WriteAllText(Path.Combine(run.saves, "savegameNames"), "[\"BBAutosaveBookmarkNameKey\"]");
+		PlayerRun run = new PlayerRun().AutosaveCharacter("Aria", section, Fighter(vitality, 10, 2, 2));
 		File.WriteAllText(Path.Combine(run.saves, "PlayerPrefs.txt"), "BBRandomizeSectionNumbersKey\tint\t0\nBBQuickdiceOn\tint\t" + (quickdice ? 1 : 0) +
 			"\nBBCheatModeOn\tint\t" + (cheats ? 1 : 0) + "\n");
 		return run;
-	}
-
-	static string Item(string gameID, string type, string name, int quantity)
-	{
-		return "{\"gameID\":\"" + gameID + "\",\"type\":\"" + type + "\",\"name\":\"" + name + "\",\"quantity\":" + quantity + ",\"preBonusQuantity\":" + quantity + "}";
-	}
-
-	// The autosaved character's quantity of an item (-1 when it has none).
-	static int Quantity(PlayerRun run, string gameID)
-	{
-		Hashtable save = (Hashtable)BBJSONParser.JsonDecode(File.ReadAllText(Path.Combine(run.saves, "savegames_BBAutosaveBookmarkNameKey")));
-		foreach (Hashtable item in (ArrayList)save["inventory"])
-		{
-			if ((string)item["gameID"] == gameID) return BBSystemHelper.intFromHashObject(item["quantity"]);
-		}
-		return -1;
-	}
-
-	static string[] Screens(string output)
-	{
-		return output.Split("== screen: ").Skip(1).ToArray();
 	}
 
 	static int DiceSum(string screen)
@@ -64,7 +36,7 @@ public class RollsTests
 		Assert.Contains("Play diceThrow", output);
 		int total = int.Parse(Regex.Match(screens[1], @"You rolled (\d+)\.").Groups[1].Value);
 		Assert.Equal(total, DiceSum(screens[1]));
-		Assert.Equal(total, Quantity(run, "rollDice"));
+		Assert.Equal(total, run.Quantity("rollDice"));
 		Assert.Contains("Roll two dice [linkBlockOff]", screens[2]);
 		Assert.Contains(total <= 6 ? "turn to 9 [linkArrowOff]" : "turn to 10 [linkArrowOff]", screens[2]);
 		Assert.DoesNotContain("DICE ROLL", screens[2]);
@@ -96,8 +68,8 @@ public class RollsTests
 
 		Assert.Contains(sheet, screens[0]);
 		Assert.Contains(ending, output);
-		Assert.Equal(1, Quantity(run, outcome));
-		Assert.Equal(lifeAfter, Quantity(run, "vitality"));
+		Assert.Equal(1, run.Quantity(outcome));
+		Assert.Equal(lifeAfter, run.Quantity("vitality"));
 		Assert.Contains(link, screens.Last());
 		if (type == "ffcombat") Assert.Matches("(Lucky|Unlucky)!", output);
 		if (type == "combat") Assert.Contains("LIFE -1 [strikeThrough]", output);
@@ -123,10 +95,10 @@ public class RollsTests
 		Assert.Contains("OFFENCE Short Sword 2", screens[2]);
 		Assert.StartsWith("gamePage\n", screens[3]);
 		Assert.Contains("The Tin Tower: a short adventure.", screens[3]);
-		Assert.Equal(life, Quantity(run, "vitality"));
-		Assert.Equal(talent, Quantity(run, "fitness"));
-		Assert.Equal(1, Quantity(run, "CharacterFullyCreated"));
-		Assert.Equal(1, Quantity(run, "DifficultyLevelClassic"));
+		Assert.Equal(life, run.Quantity("vitality"));
+		Assert.Equal(talent, run.Quantity("fitness"));
+		Assert.Equal(1, run.Quantity("CharacterFullyCreated"));
+		Assert.Equal(1, run.Quantity("DifficultyLevelClassic"));
 	}
 }
 

@@ -1,31 +1,14 @@
 using System;
 using System.Collections;
-using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
+using static PlayerRun;
 
 // J12 settings and J14 sound through the Player, then the rules they rest on: the toggle switches,
 // BBSoundFX's gates, and BBConfigManager's typed lookups.
 [Collection("engine")]
 public class SettingsTests
 {
-	// A Player whose autosave holds a created character standing at the section (not yet visited).
-	static PlayerRun CharacterAt(int section)
-	{
-		PlayerRun run = new PlayerRun();
-		File.WriteAllText(Path.Combine(run.saves, "savegames_BBAutosaveBookmarkNameKey"), "{\"currentSectionID\":" + section + ",\"inventory\":["
-			+ "{\"gameID\":\"CharacterFullyCreated\",\"type\":\"hidden\",\"quantity\":1,\"preBonusQuantity\":1,\"pickupOrder\":1},"
-			+ "{\"gameID\":\"playerName\",\"type\":\"playerName\",\"name\":\"Tester\",\"quantity\":1,\"preBonusQuantity\":1,\"pickupOrder\":2}]}");
-		return run;
-	}
-
-	// each "screen" of the output: the scene's name, then its lines
-	static string[] Screens(string output)
-	{
-		return output.Replace("\r", "").Split("== screen: ").Skip(1).ToArray();
-	}
-
 	const string OpenSettings = "tap SettingsButton\nwait 2\n";
 	const string CloseSettings = "tap CloseSettingsButton\nwait 2\n";
 
@@ -39,7 +22,7 @@ public class SettingsTests
 		string output = CharacterAt(2).Play(OpenSettings
 			+ "tap RandomSectionsToggle\nwait 1\ntap BackButtonsToggle\nwait 1\ntap CheatModeToggle\nwait 2\nscreen\ntap PopupButton\nwait 2\n"
 			+ "tap NewsButton\nwait 1\n" + CloseSettings + OpenSettings + "screen\n" + CloseSettings
-			+ "tap AutoPlay_Continue\nwait 3\nscreen\n"
+			+ Continue + "screen\n"
 			+ OpenSettings + "tap FontPlus\nwait 1\nscreen\ntap CreditsButton\nwait 4\nscreen\n"
 			+ OpenSettings + "tap RestartBookButton\nwait 2\nscreen\ntap Restart\nwait 5\nscreen");
 		string[] screens = Screens(output);
@@ -71,7 +54,7 @@ public class SettingsTests
 	public void SoundFollowsTheSettings()
 	{
 		string output = CharacterAt(5).Play(OpenSettings + "tap QuickdiceToggle\nwait 1\n" + CloseSettings
-			+ "tap AutoPlay_Continue\nwait 3\nkey Alpha1\nwait 3\ntap PopupButton\nwait 4\ntap PopupButton\nwait 3\n"
+			+ Continue + "key Alpha1\nwait 3\ntap PopupButton\nwait 4\ntap PopupButton\nwait 3\n"
 			+ "key Alpha2\nwait 3\nkey Alpha3\nwait 3\nscreen\n"
 			+ "key Menu\nwait 1\n" + OpenSettings + "tap SoundToggle\nwait 1\ntap MusicToggle\nwait 1\n" + CloseSettings + "screen\n"
 			+ "key Alpha3\nwait 3\nkey Alpha1\nwait 3\nkey Menu\nwait 1\nscreen");
@@ -87,22 +70,14 @@ public class SettingsTests
 		Assert.DoesNotContain("Play ", silent);
 		Assert.True(parts[3].Contains("The village square") || parts[3].Contains("The road has been long"), parts[3]);
 
-		string end = CharacterAt(12).Play("tap AutoPlay_Continue\nwait 3\nkey Alpha1\nwait 4\nscreen");
+		string end = CharacterAt(12).Play(Continue + "key Alpha1\nwait 4\nscreen");
 		Assert.Contains("Play theEnd", end);
 		Assert.Contains("== screen: mainMenu", end);
 	}
 
 	static void UseGameData()
 	{
-		string data = Environment.GetEnvironmentVariable("BOOKBUDDY_GAME_DATA");
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); data == null && dir != null; dir = dir.Parent)
-		{
-			if (File.Exists(Path.Combine(dir.FullName, "src", "BookBuddy.csproj"))) data = Path.Combine(dir.FullName, "src");
-		}
-		if (Engine.dataPath != data) Engine.dataPath = data;
-		Engine.persistentDataPath = Path.Combine(Path.GetTempPath(), "bookbuddy-rules-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Engine.persistentDataPath);
-		if (BBConfigManager.instance == null) new GameObject("ConfigController").AddComponent(typeof(BBConfigManager));
+		GameData.Use();
 		if (BBAtlasParser.instance == null) new GameObject("AtlasParser").AddComponent(typeof(BBAtlasParser));
 	}
 
