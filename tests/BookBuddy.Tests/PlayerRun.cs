@@ -11,6 +11,7 @@ public class PlayerRun
 	public const string Continue = "tap AutoPlay_Continue\nwait 3\n";
 
 	public readonly string saves, autosaveFile;
+	public string gameData;   // another game data folder for the Player (BOOKBUDDY_GAME_DATA), when set
 
 	public PlayerRun()
 	{
@@ -83,6 +84,7 @@ public class PlayerRun
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
 		if (firstScene != null) start.ArgumentList.Add(firstScene);
 		start.Environment["BOOKBUDDY_SAVES"] = saves;
+		if (gameData != null) start.Environment["BOOKBUDDY_GAME_DATA"] = gameData;
 		start.WorkingDirectory = workingFolder ?? saves;
 		start.RedirectStandardInput = true;
 		start.RedirectStandardOutput = true;
@@ -105,13 +107,19 @@ public class PlayerRun
 // or the folder BOOKBUDDY_GAME_DATA names), saves to a fresh folder, and has a BBConfigManager in its scene.
 public static class GameData
 {
-	public static void Use()
+	public static string Folder()
 	{
 		string data = Environment.GetEnvironmentVariable("BOOKBUDDY_GAME_DATA");
 		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); data == null && dir != null; dir = dir.Parent)
 		{
 			if (File.Exists(Path.Combine(dir.FullName, "src", "BookBuddy.csproj"))) data = Path.Combine(dir.FullName, "src");
 		}
+		return data;
+	}
+
+	public static void Use()
+	{
+		string data = Folder();
 		if (Engine.dataPath != data) Engine.dataPath = data;
 		Engine.persistentDataPath = Path.Combine(Path.GetTempPath(), "bookbuddy-rules-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Engine.persistentDataPath);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using UnityEngine;
 using Xunit;
 using static PlayerRun;
@@ -45,6 +46,28 @@ public class SettingsTests
 		Assert.Contains("Restart the book? Your current adventure will be lost.", screens[5]);
 		Assert.StartsWith("bookCover", screens[6]);
 		Assert.Contains("Choose your difficulty", screens[6]);
+	}
+
+	// J12: with the config's tester cheats on, the settings offer jump to section, and it goes there.
+	[Fact]
+	public void JumpToSectionGoesThereWithTesterCheats()
+	{
+		PlayerRun run = CharacterAt(2);
+		run.gameData = Path.Combine(run.saves, "data");
+		string resources = Path.Combine(GameData.Folder(), "Resources");
+		foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(run.gameData, "Resources", Path.GetRelativePath(resources, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		string config = Path.Combine(run.gameData, "Resources", "Config", "GameConfig.txt");
+		File.WriteAllText(config, File.ReadAllText(config).Replace("\"allowTesterCheats\": \"NO\"", "\"allowTesterCheats\": \"YES\""));
+
+		string[] screens = Screens(run.Play(Continue + OpenSettings + "tap JumpButton\nwait 2\ntype 9\\n\nwait 3\n" + CloseSettings + "screen"));
+
+		Assert.StartsWith("gamePage\n60 ", screens[0]);
+		Assert.Equal(9, BBSystemHelper.intFromHashObject(run.Autosave()["currentSectionID"]));
 	}
 
 	// J14: a roll fades the music to combat and back (BBRollDispatch does the same for a fight), quick dice
