@@ -67,14 +67,15 @@ public static partial class Scenes
 		Build.Add<BoxCollider>(linkButtonPrefab);
 		linkButtonPrefab.tag = "touchable";
 		Build.Add<BBSpriteButton>(linkButtonPrefab);
-		Build.Add<BBStoryLinkAction>(linkButtonPrefab);
-		Build.Add<BBPressDownState>(linkButtonPrefab);
+		// the sound action comes first: the link action lays the page out again and hands this button the next link
 		BBLinkButtonSoundAction sound = Build.Add<BBLinkButtonSoundAction>(linkButtonPrefab);
 		sound.linkSound = (AudioClip)Resources.Load("Media/soundFX/linkClick");
 		sound.combatSound = (AudioClip)Resources.Load("Media/soundFX/combatStart");
 		sound.rollSound = (AudioClip)Resources.Load("Media/soundFX/diceThrow");
 		sound.skillSound = sound.rollSound;
 		sound.tradeSound = (AudioClip)Resources.Load("Media/soundFX/buttonClick");
+		Build.Add<BBStoryLinkAction>(linkButtonPrefab);
+		Build.Add<BBPressDownState>(linkButtonPrefab);
 
 		inlineImagePrefab = Engine.CreatePrefab("inlineImage");
 		Build.Add<MeshRenderer>(inlineImagePrefab);

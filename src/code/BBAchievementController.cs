@@ -233,6 +233,7 @@ public class BBAchievementController : MonoBehaviour
             if (anAchievement.imageRequired == imageName)
             {
                 gainAchievement(anAchievement, false, null);
+                checkAllImageAchievements();
                 checkItemAchievements(null);
                 return;
             }

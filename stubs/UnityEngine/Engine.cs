@@ -17,7 +17,7 @@ namespace UnityEngine
 		static readonly Dictionary<int, string> sceneNames = new Dictionary<int, string>();
 		static string pendingScene;
 		static readonly List<AsyncOperation> pendingOperations = new List<AsyncOperation>();
-		static bool building;
+		static bool building, focusSent;
 		static double fixedAccumulator;
 		static string dataFolder = Directory.GetCurrentDirectory();
 		static string persistentFolder = Path.Combine(Directory.GetCurrentDirectory(), "persistent");
@@ -123,6 +123,13 @@ namespace UnityEngine
 						again = true;
 						Messages.Call(mb, "Start", null);
 					}
+				}
+			}
+			// like Unity, the application gains focus once the first scene has started
+			if (!focusSent) {
+				focusSent = true;
+				foreach (MonoBehaviour mb in behaviours.ToArray()) {
+					if (mb.started && mb.enabled && Live(mb)) Messages.Call(mb, "OnApplicationFocus", true);
 				}
 			}
 			RunPhase("Update");

@@ -46,17 +46,25 @@ public class BookmarksTests
 	}
 
 	// J11: taking the crown (section 15, shown as 70) gains Victor with a popup, and seeing the tower's picture
-	// gains its image achievement. After a restart the crown is taken again without a popup; the achievements
-	// popup shows both, the gallery's tower picture opens full screen, zooms in and closes.
+	// gains its image achievement; with the cover (credits) and the forest (section 1) seen before, that gains
+	// Art Lover with its popup too. After a restart the crown is taken again without a popup; the achievements
+	// popup shows them, the gallery's tower picture opens full screen, zooms in and closes.
 	[Fact]
 	public void AchievementsAreGainedOnceAndShownWithTheGallery()
 	{
 		string lantern = Item("Lantern", "misc", "Lantern", 1, 0, 5);
-		PlayerRun run = Seed(new PlayerRun(), 14, lantern);
-		string output = run.Play(Continue + "key Alpha4\nwait 3\nscreen\ntap PopupButton\nwait 2");
+		PlayerRun run = Seed(new PlayerRun(), 1, lantern);
+		string output = run.Play("tap SettingsButton\nwait 2\ntap CreditsButton\nwait 4\nscreen\nkey Alpha2\nwait 3\n" + Continue + "screen");
+		Assert.Contains("\n[image cover]\n", output);
+		Assert.Contains("\n[image forest]\n", output);
+		Assert.DoesNotContain("Achievement gained!", output);
 
-		Assert.Contains("\nAchievement gained! Victor: You brought down the crown of the Tin Tower [frameFancyNE]\n", output);
-		Assert.Contains("\n[popupButton] Great!\n", output);
+		Seed(run, 14, lantern);
+		output = run.Play(Continue + "key Alpha4\nwait 3\nscreen\ntap PopupButton\nwait 2\ntap PopupButton\nwait 2");
+
+		Assert.Contains("Achievement gained! Victor: You brought down the crown of the Tin Tower ", output);
+		Assert.Contains(" Achievement gained! Art Lover: You saw every picture ", output);
+		Assert.Contains("\n[popupButton] Great! [popupButton] Great!\n", output);
 
 		Seed(run, 14, lantern);
 		output = run.Play(Continue + "key Alpha4\nwait 3\nkey Menu\nwait 1\ntap MenuButton\nwait 3\ntap AchievementsButton\nwait 1.5\nscreen\n"
@@ -65,7 +73,8 @@ public class BookmarksTests
 		Assert.DoesNotContain("Achievement gained!", output);
 		string[] screens = Screens(output);
 		Assert.Contains("\nAchievements\n[achVictoryIcon] Victor\n You brought down the crown of the Tin Tower\n[achievementBlank] Classic Hero\n", screens[0]);
-		Assert.Contains("\n[galleryCoverBlank] The Cover\n[galleryImageBlank] Ashby\n[thumbTower] The Tower\n", screens[0]);
+		Assert.Contains("\n[achArtLoverIcon] Art Lover\n You saw every picture\n", screens[0]);
+		Assert.Contains("\n[thumbCover] The Cover\n[thumbForest] Ashby\n[thumbTower] The Tower\n", screens[0]);
 		Assert.StartsWith("mainMenu\n[image tower]\n[fontMinus] [fontPlus]\n", screens[1]);
 		Assert.StartsWith("mainMenu\n[image tower x1.5]\n", screens[2]);
 		Assert.DoesNotContain("[image tower", screens[3]);

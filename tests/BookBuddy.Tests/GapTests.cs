@@ -65,6 +65,7 @@ public class GapTests
 		Assert.Contains("touch Down!!", output);
 		Assert.Contains("touch UP!!", output);
 		Assert.Contains("tick tock 6", output);
+		Assert.Contains("<------------------------------- WOOOOOOOOOOOOOOOOOOOOOOOOOOOOOOOOOOO", output);
 		Assert.StartsWith("Bacon ipsum dolor sit amet", File.ReadAllText(Path.Combine(run.saves, "TestSave.txt")));
 		Assert.True(File.Exists(Path.Combine(run.saves, "savegames_ThisIsATest")));
 		Assert.DoesNotContain("Exception", output);

@@ -49,6 +49,20 @@ public class PlayerRun
 			Item("currency", "currency", "Gold", 10), Item("section1", "section", "section1", 1) };
 	}
 
+	// Gives the Player a copy of the game data to change (gameData); returns the copy's Resources folder.
+	public string CopyGameData()
+	{
+		gameData = Path.Combine(saves, "data");
+		string resources = Path.Combine(GameData.Folder(), "Resources");
+		foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(gameData, "Resources", Path.GetRelativePath(resources, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		return Path.Combine(gameData, "Resources");
+	}
+
 	// The autosave as the Player last wrote it (currentSectionID, inventory, stash).
 	public Hashtable Autosave()
 	{

@@ -76,25 +76,30 @@ public class RollsTests
 	}
 
 	// J7: a new player picks Classic in the difficulty book; character creation asks the name, rolls four dice
-	// of vitality (24 + dice) and one of fitness (6 + die), gives the difficulty items and goes on to the book.
+	// of vitality (24 + dice) and one of fitness (6 + die), gives the difficulty items and goes on to the book,
+	// whose first section greets the hero by name.
 	[Fact]
 	public void CharacterCreationRollsLifeAndTalentAndStartsTheBook()
 	{
 		PlayerRun run = new PlayerRun();
-		string[] screens = Screens(run.Play(Continue + "key Alpha1\nwait 2\ntap PopupButton\nwait 2\ntype Aria\\n\nwait 2\nscreen\n"
+		string section1 = Path.Combine(run.CopyGameData(), "GAML", "GA1_160", "GA1_160_1.txt");
+		File.WriteAllText(section1, "[{\"type\": \"playerName\"}," + File.ReadAllText(section1).Substring(1));
+		// the roller achievements are gained already: three ones or sixes of the four dice show no popup between the rolls
+		File.WriteAllText(Path.Combine(run.saves, "allItems"), "[\"ACH4\",\"achLuckyRoller\",\"ACH5\",\"achUnluckyRoller\"]");
+		string[] screens = Screens(run.Play(Continue + "key Alpha1\nwait 2\ntap PopupButton\nwait 2\ntype Ada\\n\nwait 2\nscreen\n"
 			+ "tap PopupButton\nwait 6\nscreen\ntap PopupButton\nwait 6\nscreen\ntap PopupButton\nwait 4\nscreen"));
 
 		Assert.Contains("Roll the dice for your Vitality.", screens[0]);
-		Assert.Contains("NAME Aria", screens[0]);
+		Assert.Contains("NAME Ada", screens[0]);
 		int life = int.Parse(Regex.Match(screens[1], @"VITALITY 24\+ (\d+)").Groups[1].Value);
 		Assert.Equal(24 + DiceSum(screens[1]), life);
 		Assert.Equal(4, Regex.Matches(screens[1], @"\[\ddice\]").Count);
 		int talent = int.Parse(Regex.Match(screens[2], @"FITNESS 6\+ (\d+)").Groups[1].Value);
 		Assert.Equal(6 + DiceSum(screens[2]) - DiceSum(screens[1]), talent);
-		Assert.Contains("Welcome, Aria! Your adventure begins.", screens[2]);
+		Assert.Contains("Welcome, Ada! Your adventure begins.", screens[2]);
 		Assert.Contains("OFFENCE Short Sword 2", screens[2]);
 		Assert.StartsWith("gamePage\n", screens[3]);
-		Assert.Contains("The Tin Tower: a short adventure.", screens[3]);
+		Assert.Contains("\nAda\nThe Tin Tower: a short adventure.", screens[3]);
 		Assert.Equal(life, run.Quantity("vitality"));
 		Assert.Equal(talent, run.Quantity("fitness"));
 		Assert.Equal(1, run.Quantity("CharacterFullyCreated"));

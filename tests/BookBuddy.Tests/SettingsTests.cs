@@ -53,15 +53,7 @@ public class SettingsTests
 	public void JumpToSectionGoesThereWithTesterCheats()
 	{
 		PlayerRun run = CharacterAt(2);
-		run.gameData = Path.Combine(run.saves, "data");
-		string resources = Path.Combine(GameData.Folder(), "Resources");
-		foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
-		{
-			string copy = Path.Combine(run.gameData, "Resources", Path.GetRelativePath(resources, file));
-			Directory.CreateDirectory(Path.GetDirectoryName(copy));
-			File.Copy(file, copy);
-		}
-		string config = Path.Combine(run.gameData, "Resources", "Config", "GameConfig.txt");
+		string config = Path.Combine(run.CopyGameData(), "Config", "GameConfig.txt");
 		File.WriteAllText(config, File.ReadAllText(config).Replace("\"allowTesterCheats\": \"NO\"", "\"allowTesterCheats\": \"YES\""));
 
 		string[] screens = Screens(run.Play(Continue + OpenSettings + "tap JumpButton\nwait 2\ntype 9\\n\nwait 3\n" + CloseSettings + "screen"));
@@ -72,7 +64,7 @@ public class SettingsTests
 
 	// J14: a roll fades the music to combat and back (BBRollDispatch does the same for a fight), quick dice
 	// throw no dice, a new section flips the page with its sound; once sound and music are off nothing plays,
-	// not the page flips nor the button clicks; the end of the book plays its clip.
+	// not the page flips nor the button clicks; the end of the book plays its clip, a tapped link its own.
 	[Fact]
 	public void SoundFollowsTheSettings()
 	{
@@ -96,6 +88,12 @@ public class SettingsTests
 		string end = CharacterAt(12).Play(Continue + "key Alpha1\nwait 4\nscreen");
 		Assert.Contains("Play theEnd", end);
 		Assert.Contains("== screen: mainMenu", end);
+
+		// a tapped arrow link plays its own clip, though the section it opens starts with a fight
+		string tapped = CharacterAt(7, Fighter(20, 8, 0, 0)).Play(Continue + "tap Autoplay_activeLink\nwait 3\nscreen");
+		Assert.Contains("Play linkClick", tapped);
+		Assert.DoesNotContain("Play combatStart", tapped);
+		Assert.Contains("Fight the troll [linkFightOff]", tapped);
 	}
 
 	static void UseGameData()

@@ -84,7 +84,7 @@ public class BBCharacter {
 	public string name() {
 		BBInventoryItem nameItem = firstItemOfType(BBConstants.BBITEM_TYPE_NAME);
 		if (nameItem == null) {
-			return null;
+			return "";
 		}
 		return nameItem.name;
 	}
