@@ -128,9 +128,7 @@ namespace UnityEngine
 			// like Unity, the application gains focus once the first scene has started
 			if (!focusSent) {
 				focusSent = true;
-				foreach (MonoBehaviour mb in behaviours.ToArray()) {
-					if (mb.started && mb.enabled && Live(mb)) Messages.Call(mb, "OnApplicationFocus", true);
-				}
+				RunPhase("OnApplicationFocus", true);
 			}
 			RunPhase("Update");
 			Scheduler.Step();
@@ -154,10 +152,10 @@ namespace UnityEngine
 			frameCount++;
 		}
 
-		static void RunPhase(string method)
+		static void RunPhase(string method, object arg = null)
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray()) {
-				if (mb.started && mb.enabled && Live(mb)) Messages.Call(mb, method, null);
+				if (mb.started && mb.enabled && Live(mb)) Messages.Call(mb, method, arg);
 			}
 		}
 
