@@ -98,7 +98,7 @@ public class GAPController : MonoBehaviour
 		// Projected Hack:
 		// theGame.book.sectionMap.Keys.Count does not ALWAYS represent the 
 		// highest number! Sorting numbers is a workaround to overcome this.
-		if (keysList.Count < keysList[keysList.Count-1])
+		if (keysList.Count <= keysList[keysList.Count-1])
 		{
 			visitedSections = new GAPSection[keysList[keysList.Count-1]+1];
 		}
@@ -139,7 +139,6 @@ public class GAPController : MonoBehaviour
 						if (visitedSections[visitedSections[i].forwardLinks[linkCount].linkID] == null)
 						{
 							visitedSections[visitedSections[i].forwardLinks[linkCount].linkID] = new GAPSection();
-							linksTotal++;
 						}
 						visitedSections[visitedSections[i].forwardLinks[linkCount].linkID].backLinks.Add(new GAPLink(i,BBLinkType.ARROW));
 					}
@@ -195,6 +194,11 @@ public class GAPController : MonoBehaviour
 				return;
 			}
 		}
+		if (visitedSections[sectionID].wasChecked)
+		{
+			return;
+		}
+		visitedSections[sectionID].wasChecked = true;
 		UnityEngine.Debug.Log("Found ISLAND at Section:"+sectionID);
 		
 		visitedSections[sectionID].sectionState = SectionState.ISLAND;
@@ -335,10 +339,12 @@ public class GAPController : MonoBehaviour
 					{
 						// Untaken links only count against coverage
 						// when dead links are not ignored.
-						if (!ignoreDeadLinks 
-							&& visitedSections[i].forwardLinks[j].linkTaken == 0)
+						if (visitedSections[i].forwardLinks[j].linkTaken == 0)
 						{
-							allSectionsCovered = false;
+							if (!ignoreDeadLinks)
+							{
+								allSectionsCovered = false;
+							}
 						}
 						else
 						{
@@ -606,7 +612,7 @@ public class GAPSection
 public class GAPCharacter
 {
 	public BBCharacter character;
-	public float weight;
+	public float weight = 1f;
 	
 	public GAPCharacter(Hashtable charData, BBGameController theGame)
 	{

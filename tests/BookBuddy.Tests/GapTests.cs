@@ -49,6 +49,30 @@ public class GapTests
 		Assert.Contains("Time Elapsed: 0:00:02", output);
 	}
 
+	// J15 on a book whose sections are numbered 1 to 4 (no 0): the island 3 leads to 4, whose item link leads back to 3.
+	// GAP tracks the highest section, marks each island once, and once the walk from 1 has nowhere new to go, Space
+	// still ends it.
+	[Fact]
+	public void GapTracksTheHighestSectionAndAnIslandLoop()
+	{
+		string folder = NewFolder();
+		string[] sections = { TurnTo(2), TurnTo(-1), TurnTo(4),
+			"[{\"type\":\"itemLink\",\"value\":{\"link\":\"Take the rope: turn to 3\",\"gameID\":\"Rope\",\"qty\":1,\"sectionID\":3}}]" };
+		for (int i = 0; i < sections.Length; i++) File.WriteAllText(Path.Combine(folder, "T_" + (i + 1) + ".txt"), sections[i]);
+		File.WriteAllText(Path.Combine(folder, "T_sectionMap.txt"), "{\"1\":\"1\",\"2\":\"2\",\"3\":\"3\",\"4\":\"4\"}");
+		File.WriteAllText(Path.Combine(folder, "T_imageMeta.txt"), "{}");
+		File.WriteAllText(Path.Combine(folder, "T_meta.txt"), "[{\"gameID\":\"Rope\",\"type\":\"misc\",\"name\":\"Rope\"}]");
+		File.WriteAllText(Path.Combine(folder, "GAPConfig.txt"), "[{\"BookName\": \"T\"}]");
+		File.WriteAllText(Path.Combine(folder, "CharacterConfig.txt"), "[{\"CharName\": \"Knight\", \"weight\": \"1\"}]");
+		new PlayerRun().Play("wait 1\nkey Space\nwait 1", "GAP", folder);
+
+		ArrayList states = (ArrayList)BBJSONParser.JsonDecode(File.ReadAllText(Path.Combine(folder, "GAPDeadLink.txt")));
+		Assert.Equal(5, states.Count);
+		Assert.Equal("DONE", State(states, 1));
+		Assert.Equal("ISLAND", State(states, 3));
+		Assert.Equal("ISLAND", State(states, 4));
+	}
+
 	// J16: the test scene's components each do their work and log it.
 	[Fact]
 	public void TestSceneLogsEachComponent()
@@ -84,6 +108,14 @@ public class GapTests
 		Assert.Equal("2", ending["steps"]);
 		Assert.Equal(SectionState.VISITED, gap.visitedSections[2].sectionState);
 		Assert.Contains("\"itemID\":\"currency\",\"qty\":\"3\"", File.ReadAllText(gap.endingFileName));
+
+		// A dead end after a stat roll adds 10 to the link the roll went on by, not to the roll's own.
+		gap = Gap("[{\"type\":\"statRoll\",\"value\":{\"link\":\"Roll\",\"statID\":\"currency\",\"dice\":1,\"gameID\":\"statGold\"}},"
+			+ "{\"type\":\"turnto\",\"value\":{\"link\":\"on\",\"sectionID\":2}}]", "[]");
+		gap.testStatRolls = GAPRollTest.HighestRoll;
+		Walk(gap, Character(gap));
+		Assert.Equal(1, gap.visitedSections[1].forwardLinks[0].linkTaken);
+		Assert.Equal(11, gap.visitedSections[1].forwardLinks[1].linkTaken);
 	}
 
 	// Visits grow per section; past maxVisitCount the walk ends as a loop.

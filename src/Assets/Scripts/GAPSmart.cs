@@ -133,7 +133,10 @@ public class GAPSmart
             {
                 theGAP.visitedSections[currSection.sectionID].sectionState = SectionState.DONE;
             }
-			theGAP.visitedSections[prevSection].forwardLinks[prevLink].linkTaken += 10;
+			if (prevSection > 0)
+			{
+				theGAP.visitedSections[prevSection].forwardLinks[prevLink].linkTaken += 10;
+			}
 			return null;
 		}
 
@@ -189,7 +192,10 @@ public class GAPSmart
             {
                 theGAP.visitedSections[currSection.sectionID].sectionState = SectionState.DONE;
             }
-            theGAP.visitedSections[prevSection].forwardLinks[prevLink].linkTaken += 10;
+            if (prevSection > 0)
+            {
+                theGAP.visitedSections[prevSection].forwardLinks[prevLink].linkTaken += 10;
+            }
         }
 
         return linkQueue;
@@ -267,7 +273,10 @@ public class GAPSmart
             {
                 theGAP.visitedSections[currSection.sectionID].sectionState = SectionState.DONE;
             }
-			theGAP.visitedSections[prevSection].forwardLinks[prevLink].linkTaken += 10;
+			if (prevSection > 0)
+			{
+				theGAP.visitedSections[prevSection].forwardLinks[prevLink].linkTaken += 10;
+			}
 			return null;
 		}
 		
@@ -527,6 +536,7 @@ public class GAPSmart
         }
         
         theGAP.visitedSections[currSection.sectionID].forwardLinks[minIndex].linkTaken += 1;
+        prevLink = minIndex;
         return linkQueue[nextIndex];
     }
 
