@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using static PlayerRun;
@@ -198,5 +199,58 @@ public class GamePageRulesTests
 		character.modifyWithSection(Section(13, "[{\"type\": \"unstash\"}]"));
 		Assert.Equal(9, character.inventoryItemQuantity("currency"));
 		Assert.True(character.carryingItem("ShortSword") && character.carryingItem("Rope"));
+	}
+
+	// The header's config text shrinks by steps towards its width (none set here) and stops at the last step
+	// above nothing, whatever its first scale; its colour is its own, not that of the font's other texts.
+	[Fact]
+	public void ConfigTextShrinksToItsWidthInItsOwnColour()
+	{
+		Font font = new Font();
+		BBConfigTextMesh[] texts = new BBConfigTextMesh[2];
+		for (int i = 0; i < 2; i++)
+		{
+			TextMesh mesh = (TextMesh)Engine.CreatePrefab("Title").AddComponent(typeof(TextMesh));
+			mesh.font = font;
+			mesh.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
+			texts[i] = (BBConfigTextMesh)mesh.gameObject.AddComponent(typeof(BBConfigTextMesh));
+			texts[i].configKey = "bookTitle";
+			texts[i].textColor = i == 0 ? Color.black : Color.red;
+		}
+		Assert.True(Task.Run(() => texts[0].gameObject.SendMessage("Start")).Wait(10000));
+		texts[1].gameObject.SendMessage("Start");
+		Assert.Equal(0.2f, texts[0].transform.localScale.x, 3);
+		Assert.Equal(Color.black, texts[0].renderer.material.color);
+	}
+
+	// An inline image bigger than its box (300 x 500 unless set) shrinks to fit both sides.
+	[Theory]
+	[InlineData(350, 400, 300, 342.857f)]
+	[InlineData(600, 300, 300, 150)]
+	[InlineData(200, 1000, 100, 500)]
+	public void InlineImageFitsItsBox(int width, int height, float finalWidth, float finalHeight)
+	{
+		GameObject go = Engine.CreatePrefab("inlineImage");
+		go.AddComponent(typeof(MeshRenderer));
+		BBInlineImage image = (BBInlineImage)go.AddComponent(typeof(BBInlineImage));
+		image.imageWidth = width;
+		image.imageHeight = height;
+		image.loadTexture();
+		Assert.Equal(finalWidth, image.finalWidth, 2);
+		Assert.Equal(finalHeight, image.finalHeight, 2);
+	}
+
+	// The spacers a new section clears are shown again, not made anew.
+	[Fact]
+	public void ClearedSpacersAreShownAgain()
+	{
+		BBSpacerController spacers = (BBSpacerController)Engine.CreatePrefab("SpacerController").AddComponent(typeof(BBSpacerController));
+		spacers.spacerPrefab = Engine.CreatePrefab("spacer");
+		spacers.spacerPrefab.AddComponent(typeof(MeshRenderer));
+		spacers.spacerTextures = new Texture2D[1];
+		spacers.showTextureAtPoint(Vector3.zero);
+		spacers.clearSpacers();
+		spacers.showTextureAtPoint(Vector3.up);
+		Assert.Equal(new[] { true }, spacers.transform.Cast<Transform>().Select(t => t.gameObject.active));
 	}
 }

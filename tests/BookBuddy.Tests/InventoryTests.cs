@@ -64,6 +64,17 @@ public class InventoryTests
 		Assert.Contains("\nLIFE 20\n", screens[8]);
 		Assert.DoesNotContain("VITALITY", screens[8]);
 	}
+
+	// J9: the sheet opened again after the last balm is used shows no strike where it stood.
+	[Fact]
+	public void SpentItemLeavesNoStrikeWhenTheSheetOpensAgain()
+	{
+		string use = "tap UseItemButton\nwait 2\ntap Yes\nwait 2\n";
+		string[] screens = Screens(Seed().Play(Continue + "tap InventoryButton\nwait 2\n" + use + use + "screen\nkey Escape\nwait 2\ntap InventoryButton\nwait 2\nscreen"));
+
+		Assert.Contains("\nHealing Balm [strikeThrough]\n", screens[0]);
+		Assert.DoesNotContain("[strikeThrough]", screens[1]);
+	}
 }
 
 // What the inventory rests on: the sorter's categories, and what using items and refreshing stats do.
@@ -181,5 +192,19 @@ public class CharacterItemRulesTests
 		character.refreshStats();
 		Assert.Equal(new[] { 8, 6, 5 }, new[] { "fitness", "offense", "defense" }.Select(character.inventoryItemQuantity));
 		Assert.True(character.inventoryItem("SilverDagger").equipped);
+	}
+
+	// A display without a label shows a spent item: no use button, no strike.
+	[Fact]
+	public void DisplayWithoutALabelShowsASpentItem()
+	{
+		BBInventoryItemDisplay display = (BBInventoryItemDisplay)UnityEngine.Engine.CreatePrefab("ItemDisplay").AddComponent(typeof(BBInventoryItemDisplay));
+		display.button = (BBSpriteController)UnityEngine.Engine.CreatePrefab("UseItemButton").AddComponent(typeof(BBSpriteController));
+		display.strikeThroughPrefab = UnityEngine.Engine.CreatePrefab("StrikeThrough");
+		display.strikeThroughPrefab.AddComponent(typeof(BBSpriteController));
+		display.hasButton = true;
+		display.setItem(Item("HealingBalm", "healing", 0, 0));
+		Assert.True(display.button.hidden);
+		Assert.Empty(display.transform);
 	}
 }

@@ -138,6 +138,20 @@ public class SettingsTests
 		Assert.Equal("toggleOff", sprite.atlasKey);
 	}
 
+	// A label takes the scale it is sent (BBFontSizeControl sends the config's menu label scale), fractions too.
+	[Fact]
+	public void LabelTakesTheScaleItIsSent()
+	{
+		UseGameData();
+		TextMesh mesh = (TextMesh)Engine.CreatePrefab("SizeLabel").AddComponent(typeof(TextMesh));
+		mesh.text = "11";
+		BBAutoSizeText label = (BBAutoSizeText)mesh.gameObject.AddComponent(typeof(BBAutoSizeText));
+		label.theMesh = mesh;
+		label.width = 300;
+		mesh.gameObject.SendMessage("setContentScale", 7.5f);
+		Assert.Equal(7.5f, label.transform.localScale.x);
+	}
+
 	// BBSoundFX reads the sound settings when told they changed: effects play only when on, the combat music
 	// fades in only when music is on, and turning music on starts the background music.
 	[Fact]

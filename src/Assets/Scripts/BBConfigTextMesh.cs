@@ -12,9 +12,9 @@ public class BBConfigTextMesh : MonoBehaviour
 	{
 		theMesh = (TextMesh)GetComponent(typeof(TextMesh));
 		theMesh.text = BBConfigManager.instance.stringForKey(configKey);
-		theMesh.font.material.color = textColor;
+		base.renderer.material.color = textColor;
 		Vector3 localScale = base.transform.localScale;
-		while (base.renderer.bounds.size.x > maxWidth)
+		while (base.renderer.bounds.size.x > maxWidth && localScale.x > 0.5f)
 		{
 			localScale.x -= 0.5f;
 			localScale.y -= 0.5f;

@@ -74,7 +74,7 @@ public class BBInlineImage : MonoBehaviour
 			return;
 		}
 		float scale = maxHeight / imageHeight;
-		if (imageWidth > imageHeight)
+		if (imageWidth * scale > maxWidth)
 		{
 			scale = maxWidth / imageWidth;
 		}

@@ -16,6 +16,7 @@ public class BBUnusedBookmarksItem : BBMenuButton {
 			button.hide();
 		} else {
 			wideLabel.setContent(string.Empty);
+			button.show();
 			if (numberOfBookmarks > 1) {
 				label.setContent(BBConfigManager.instance.stringForKey("bookmark item name") + " x" + numberOfBookmarks);
 			} else {

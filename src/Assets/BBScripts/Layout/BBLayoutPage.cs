@@ -231,7 +231,7 @@ public class BBLayoutPage : MonoBehaviour {
 		}
 		Vector3 spacerVector = transform.position;
 		
-		spacerVector.y += lineInsertion.y;
+		spacerVector.y = lineInsertion.y;
 		float endY = (transform.position.y - (pageHeight / 2.0f));
 	
 		

@@ -33,11 +33,13 @@ public class BBSpacerController : MonoBehaviour {
 		foreach(GameObject go in spacers){
 			go.active = false;
 		}
+		spacerIndex = 0;
 	}
 	
 	public void showTextureAtPoint(Vector3 position){
 		
 		GameObject spacer = nextSpacer();
+		spacer.active = true;
 		spacer.renderer.material.mainTexture = randomTexture();		
 		spacer.transform.position = position;
 		

@@ -23,7 +23,8 @@ public class BBWidgetStatus : MonoBehaviour {
 		}
 		
 		int lifeValue = lifeItem.quantity;
-		int talentValue = BBGameController.instance.character.firstItemOfType("talentStat").quantity;
+		BBInventoryItem talentItem = BBGameController.instance.character.firstItemOfType("talentStat");
+		int talentValue = talentItem == null ? 0 : talentItem.quantity;
 		
 		if(theMesh == null){
 			theMesh = (TextMesh) GetComponent(typeof(TextMesh));

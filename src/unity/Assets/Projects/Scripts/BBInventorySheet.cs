@@ -53,7 +53,7 @@ public class BBInventorySheet : MonoBehaviour {
         showDebugs = BBConfigManager.instance.boolForKey("allowTesterCheats");
         
         float addonBaseHeight = BBConfigManager.instance.floatForKey("unityInventoryRollBaseHeight");
-        float addonHeight = BBConfigManager.instance.floatForKey("unityInventoryAddonHeight");
+        addonHeight = BBConfigManager.instance.floatForKey("unityInventoryAddonHeight");
         addonXOffset = BBConfigManager.instance.floatForKey("inventoryAddOnXOffset");
         addonStartY = (addonBaseHeight + addonHeight) / -2;
         

@@ -17,7 +17,7 @@ public class BBInventoryCategoryDisplay : BBMenuHeaderLayoutController
 	List<BBInventoryItemDisplay> displayMeshes = new List<BBInventoryItemDisplay>();
 	
 	private float fontSize=8;
-	public void Start()
+	public void Awake()
 	{
 		leftOffsetKey = "unityInventoryHeaderLeftOffset";
 		fontSize = BBConfigManager.instance.floatForKey("unityInventoryItemFontSize");

@@ -10,6 +10,7 @@ public class BBInventoryItemDisplay : MonoBehaviour
 	public BBSpriteController button;
 	public bool hasButton;
 	public GameObject strikeThroughPrefab;
+	GameObject strikeThroughObject;
 	
 	public virtual void reset()
 	{
@@ -18,6 +19,10 @@ public class BBInventoryItemDisplay : MonoBehaviour
 			theText.gameObject.active = false;
 		}
 		button.hide();
+		if (strikeThroughObject != null)
+		{
+			Destroy(strikeThroughObject);
+		}
 	}
 	
 	public void setLabelScale(float fontSize)
@@ -36,7 +41,6 @@ public class BBInventoryItemDisplay : MonoBehaviour
 		if (theItem.quantity <= 0)
 		{
 			hasButton=false;
-			strikeThrough();
 		}
 		
 		if (hasButton)
@@ -55,6 +59,10 @@ public class BBInventoryItemDisplay : MonoBehaviour
 		
 		theText.gameObject.active=true;
 		theText.setContent(theItem.inventoryDescription());
+		if (theItem.quantity <= 0)
+		{
+			strikeThrough();
+		}
 		
 		Vector3 placement = theText.gameObject.transform.position;
 		placement.x = theText.renderer.bounds.max.x + (button.pixelWidth*button.scaleFactor*.6f);
@@ -87,7 +95,7 @@ public class BBInventoryItemDisplay : MonoBehaviour
 	
 	public void strikeThrough()
 	{
-		GameObject strikeThroughObject = (GameObject)GameObject.Instantiate(strikeThroughPrefab);
+		strikeThroughObject = (GameObject)GameObject.Instantiate(strikeThroughPrefab);
 		strikeThroughObject.transform.parent = transform;
 		BBSpriteController strikeThroughController = (BBSpriteController)strikeThroughObject.GetComponent(typeof(BBSpriteController));
 		strikeThroughController.pixelWidth=theText.textWidth()+10;
