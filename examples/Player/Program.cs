@@ -35,12 +35,17 @@ public static class Program
 				case "drag": Drag(argument); break;
 				case "key": Key(argument); break;
 				case "type": Engine.TypeText(argument.Replace("\\n", "\n").Replace("\\b", "\b")); Engine.Frame(); Engine.Frame(); break;
-				case "wait": Run(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture)); break;
+				case "wait":
+					float seconds;
+					if (float.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) Run(seconds);
+					else Console.WriteLine("wait SECONDS: " + argument);
+					break;
 				case "screen": PrintScreen(); break;
 				case "quit": Engine.quitRequested = true; break;
 				default: Console.WriteLine("unknown command: " + line); break;
 			}
 		}
+		Engine.Quit();
 		return 0;
 	}
 

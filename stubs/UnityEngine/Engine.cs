@@ -152,6 +152,9 @@ namespace UnityEngine
 			frameCount++;
 		}
 
+		// like Unity, every script hears OnApplicationQuit when the application ends
+		public static void Quit() { RunPhase("OnApplicationQuit"); }
+
 		static void RunPhase(string method, object arg = null)
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray()) {

@@ -45,6 +45,16 @@ public class BookmarksTests
 		Assert.Contains("\nThe road has been long", Screens(output).Last());
 	}
 
+	// J10: quitting autosaves the character: a balm used (section 1 gives two more) just before quitting stays spent and its healing kept.
+	[Fact]
+	public void QuittingAutosavesTheCharacter()
+	{
+		PlayerRun run = new PlayerRun().AutosaveCharacter("Tester", 1, Item("vitality", "lifeStat", "Vitality", 14, 20, 3),
+			Item("HealingBalm", "healing", "Healing Balm", 1, 0, 4, ",\"statID\":\"vitality\",\"statValue\":4"));
+		run.Play(Continue + "tap InventoryButton\nwait 2\ntap UseItemButton\nwait 2\ntap Yes\nwait 2");
+		Assert.Equal(new[] { 18, 2 }, new[] { run.Quantity("vitality"), run.Quantity("HealingBalm") });
+	}
+
 	// J11: taking the crown (section 15, shown as 70) gains Victor with a popup, and seeing the tower's picture
 	// gains its image achievement; with the cover (credits) and the forest (section 1) seen before, that gains
 	// Art Lover with its popup too. After a restart the crown is taken again without a popup; the achievements
@@ -93,7 +103,7 @@ public class BookmarkRulesTests
 
 	// Saving moves the character's bookmarks to the unused count; each placed bookmark is a numbered save that
 	// spends one, until none are left (unless unlimitedBookmarks); the saves come back in a new controller (a
-	// restarted program) with the character as it was; a missing save starts over with no saves and bookmarks.
+	// restarted program) with the character as it was; a missing save loads nothing and keeps the other saves and bookmarks.
 	[Fact]
 	public void SavesKeepTheCharacterAndBookmarksAreSpent()
 	{
@@ -132,11 +142,9 @@ public class BookmarkRulesTests
 		Assert.True(loaded.isDead());
 		Assert.Equal(11, restarted.loadAutosavedCharacter().currentSectionID);
 
-		BBCharacter fresh = restarted.loadSavedCharacter("Section 99");
-		Assert.True(fresh.isNewPlayer());
-		Assert.Equal(1, fresh.currentSectionID);
-		Assert.Empty(restarted.saveGameNames());
-		Assert.Equal(0, restarted.availableBookmarkCount());
+		Assert.Null(restarted.loadSavedCharacter("Section 99"));
+		Assert.Equal(4, restarted.saveGameNames().Count);
+		Assert.Equal(10, restarted.availableBookmarkCount());
 	}
 
 	static BBAchievementController Achievements()

@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Globalization;
+using UnityEngine;
 using Xunit;
 
 // The rules everything else rests on: BBJSONParser (books, config, saves) and BBCharacter's inventory.
@@ -21,6 +23,26 @@ public class CoreRulesTests
 		Hashtable again = (Hashtable)BBJSONParser.JsonDecode(encoded);
 		Assert.Equal(decoded["text"], again["text"]);
 		Assert.Equal(list.Count, ((ArrayList)again["list"]).Count);
+	}
+
+	// Config numbers written with a dot read the same on a device whose culture writes a comma.
+	[Fact]
+	public void ConfigNumbersReadTheSameInEveryCulture()
+	{
+		GameData.Use();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			BBConfigManager.instance.addTempConfigEntries((Hashtable)BBJSONParser.JsonDecode("{\"scale\": \"1.5\", \"offset\": \"0.5,2,-1.25\"}"));
+			Assert.Equal(1.5f, BBConfigManager.instance.floatForKey("scale"));
+			Assert.Equal(new Vector3(0.5f, 2, -1.25f), BBConfigManager.instance.vector3ForKey("offset"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+			BBConfigManager.instance.resetTempConfig();
+		}
 	}
 
 	[Theory]

@@ -64,6 +64,17 @@ public class InventoryTests
 		Assert.Contains("\nLIFE 20\n", screens[8]);
 		Assert.DoesNotContain("VITALITY", screens[8]);
 	}
+
+	// A trade for an item the book does not list offers its popup, naming the item by its ID, and is made.
+	[Fact]
+	public void TradeForAnUnlistedItemShowsItsPopup()
+	{
+		PlayerRun run = new PlayerRun().AutosaveCharacter("Rowan", 2, Item("currency", "currency", "Gold", 10, 0, 3));
+		string section2 = System.IO.Path.Combine(run.CopyGameData(), "GAML", "GA1_160", "GA1_160_2.txt");
+		System.IO.File.WriteAllText(section2, System.IO.File.ReadAllText(section2).Replace("\"purchasedID\": \"Rope\"", "\"purchasedID\": \"Hook\""));
+		Assert.Contains("Buy Hook Cost: Gold x5 ", run.Play(Continue + "key Alpha2\nwait 1.5\nscreen\ntap Buy\nwait 2"));
+		Assert.Equal(new[] { 1, 5 }, new[] { run.Quantity("Hook"), run.Quantity("currency") });
+	}
 }
 
 // What the inventory rests on: the sorter's categories, and what using items and refreshing stats do.
@@ -107,6 +118,18 @@ public class InventoryRulesTests
 			string category = line.Substring(0, line.IndexOf(':'));
 			Assert.Equal(line, category + ": " + string.Join(" ", sorter.itemsInCategory(category).Cast<BBInventoryItem>().Select(i => i.gameID)));
 		}
+	}
+
+	// An item's damage reads as its dice and the modifier with its sign.
+	[Theory]
+	[InlineData(3, "Club 2d6+3")]
+	[InlineData(-1, "Club 2d6-1")]
+	public void DamageShowsTheDiceAndSignedModifier(int modifier, string expected)
+	{
+		BBInventoryItem club = Item("Club", "melee", 1, 0);
+		club.statValue = 2;
+		club.damageModifier = modifier;
+		Assert.Equal(expected, club.damageDescription());
 	}
 }
 

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class BBConfigManager : MonoBehaviour
@@ -278,7 +279,7 @@ public class BBConfigManager : MonoBehaviour
             double d = (double)searchHash[key];
             return (float)d;
         }
-        return float.Parse(searchHash[key] as string);
+        return float.Parse(searchHash[key] as string, CultureInfo.InvariantCulture);
     }
 
     public Vector3 vector3ForKey(string key)
@@ -299,9 +300,9 @@ public class BBConfigManager : MonoBehaviour
             return Vector3.zero;
         }
         string[] stringArray = word.Split(","[0]);
-        vector.x = float.Parse(stringArray[0]);
-        vector.y = float.Parse(stringArray[1]);
-        vector.z = float.Parse(stringArray[2]);
+        vector.x = float.Parse(stringArray[0], CultureInfo.InvariantCulture);
+        vector.y = float.Parse(stringArray[1], CultureInfo.InvariantCulture);
+        vector.z = float.Parse(stringArray[2], CultureInfo.InvariantCulture);
         return vector;
     }
 
@@ -324,8 +325,8 @@ public class BBConfigManager : MonoBehaviour
         }
         word = word.Trim(new char[] { '{', '}' });
         string[] stringArray = word.Split(","[0]);
-        vector.x = float.Parse(stringArray[0]);
-        vector.y = float.Parse(stringArray[1]);
+        vector.x = float.Parse(stringArray[0], CultureInfo.InvariantCulture);
+        vector.y = float.Parse(stringArray[1], CultureInfo.InvariantCulture);
         return vector;
     }
 
@@ -348,41 +349,41 @@ public class BBConfigManager : MonoBehaviour
         }
         string[] stringArray = word.Split(","[0]);
 
-        if (float.Parse(stringArray[0]) > 1.0f)
+        if (float.Parse(stringArray[0], CultureInfo.InvariantCulture) > 1.0f)
         {
-            color.r = float.Parse(stringArray[0]) / 255.0f;
+            color.r = float.Parse(stringArray[0], CultureInfo.InvariantCulture) / 255.0f;
         }
         else
         {
-            color.r = float.Parse(stringArray[0]);
+            color.r = float.Parse(stringArray[0], CultureInfo.InvariantCulture);
         }
 
-        if (float.Parse(stringArray[1]) > 1.0f)
+        if (float.Parse(stringArray[1], CultureInfo.InvariantCulture) > 1.0f)
         {
-            color.g = float.Parse(stringArray[1]) / 255.0f;
+            color.g = float.Parse(stringArray[1], CultureInfo.InvariantCulture) / 255.0f;
         }
         else
         {
-            color.g = float.Parse(stringArray[1]);
+            color.g = float.Parse(stringArray[1], CultureInfo.InvariantCulture);
         }
 
-        if (float.Parse(stringArray[2]) > 1.0f)
+        if (float.Parse(stringArray[2], CultureInfo.InvariantCulture) > 1.0f)
         {
-            color.b = float.Parse(stringArray[2]) / 255.0f;
+            color.b = float.Parse(stringArray[2], CultureInfo.InvariantCulture) / 255.0f;
         }
         else
         {
-            color.b = float.Parse(stringArray[2]);
+            color.b = float.Parse(stringArray[2], CultureInfo.InvariantCulture);
         }
         if (stringArray.Length > 3)
         {
-            if (float.Parse(stringArray[3]) > 1.0f)
+            if (float.Parse(stringArray[3], CultureInfo.InvariantCulture) > 1.0f)
             {
-                color.a = float.Parse(stringArray[3]) / 255.0f;
+                color.a = float.Parse(stringArray[3], CultureInfo.InvariantCulture) / 255.0f;
             }
             else
             {
-                color.a = float.Parse(stringArray[3]);
+                color.a = float.Parse(stringArray[3], CultureInfo.InvariantCulture);
             }
         }
         else
@@ -457,7 +458,10 @@ public class BBConfigManager : MonoBehaviour
             loadConfigWithName(configFileName);
         }
         loadConfigWithName(configuration["unityDesktopConfigFile"].ToString());
-        PlayerPrefs.SetFloat("BBFontSize", float.Parse(configuration["desktopDefaultFont"].ToString()));
+        if (!PlayerPrefs.HasKey("BBFontSize"))
+        {
+            PlayerPrefs.SetFloat("BBFontSize", float.Parse(configuration["desktopDefaultFont"].ToString()));
+        }
     }
 
     //Search for config file (name only)

@@ -35,12 +35,12 @@ public class BBGameController : MonoBehaviour {
 	
 	public BBSaveGamesController saveGameController;
 	
-	void onApplicationQuit()
+	void OnApplicationQuit()
 	{
 		BBNotificationServer.instance.postNotification ("BBGameSaveNotification");
    	}
 
-	void onApplicationPause()
+	void OnApplicationPause()
 	{
 		BBNotificationServer.instance.postNotification ("BBGameSaveNotification");
 	}
@@ -123,6 +123,10 @@ public class BBGameController : MonoBehaviour {
 	
 	public void autoSave()
 	{
+		if(character == null)
+		{
+			return;
+		}
 		saveGameController.autosaveCharacter(character);
 		saveGameController.writeSavesToDisk();
 		BBAchievementController.instance.saveItems();

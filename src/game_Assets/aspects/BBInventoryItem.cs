@@ -164,7 +164,7 @@ public class BBInventoryItem {
 		}
 		string output = name + " " + statValue + "d6";
 		if (damageModifier != 0) {
-			output += damageModifier;
+			output += (damageModifier > 0 ? "+" : "") + damageModifier;
 		}
 		return output;
 		 

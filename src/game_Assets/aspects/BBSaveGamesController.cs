@@ -104,7 +104,7 @@ public class BBSaveGamesController {
 		BBSavedGame savedGame = new BBSavedGame(saveName);
 		BBCharacter aCharacter = savedGame.savedCharacter();
 		if (aCharacter == null) {
-			return brandNewCharacter();
+			return null;
 		}
 		return aCharacter;
 	}

@@ -103,8 +103,10 @@ public class BBSystemHelper {
 			return;
 		}
 		ArrayList keys = new ArrayList();
+		Hashtable values = new Hashtable();
 		foreach (object key in table.Keys) {
 			keys.Add(key.ToString());
+			values[key.ToString()] = table[key];
 		}
 		keys.Sort();
 		string output = "hashtable(" + table.Count + "): {";
@@ -112,7 +114,7 @@ public class BBSystemHelper {
 			if (i > 0) {
 				output += ", ";
 			}
-			output += keys[i] + "=" + table[keys[i]];
+			output += keys[i] + "=" + values[keys[i]];
 		}
 		Debug.Log(output + "}");
 	}

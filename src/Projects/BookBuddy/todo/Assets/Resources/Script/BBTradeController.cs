@@ -21,7 +21,7 @@ public class BBTradeController : BBGenericRollController
         if (dict == null)
         {
             Debug.Log("CANNOT FIND GAME ID: " + gameID + ", creating AdHoc Item");
-            return null;
+            return new BBInventoryItem(gameID, null, null, quantity, 0);
         }
 
         string type = dict["type"] as string;
