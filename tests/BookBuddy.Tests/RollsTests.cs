@@ -18,6 +18,11 @@ public class RollsTests
 		return run;
 	}
 
+	static int Life(string screen, string name)
+	{
+		return int.Parse(Regex.Match(screen, name + @"[^\n]*\nLIFE (-?\d+)").Groups[1].Value);
+	}
+
 	static int DiceSum(string screen)
 	{
 		return Regex.Matches(screen, @"\[(\d)dice\]").Sum(m => int.Parse(m.Groups[1].Value));
@@ -50,28 +55,44 @@ public class RollsTests
 	const string LuckRound = "tap Test your luck\nwait 6\nscreen\ntap Continue\nwait 2\nscreen\n";
 
 	// J6: the troll (combat, quick dice, the cheats making every blow of the troll's a six) kills the player;
-	// the wolf (ffcombat, luck rolls on thrown dice) does too; the zombies (zombat, cheats making every blow miss)
-	// stand for the three rounds of their link: a draw. The outcome item opens its link; life ends at 0.
+	// the wolf (ffcombat, luck rolls on thrown dice, 3 damage a blow in the config) does too, or dies to a hero
+	// fighting with the hound's 20 as attack; the zombies (zombat, cheats making every blow miss) stand for the
+	// three rounds of their link: a draw, also for the hound fighting alone after a look at the options.
+	// The outcome item opens its link; life ends at 0.
 	[Theory]
 	// (Section 11 gives 2 vitality before the fight.)
 	[InlineData(6, 5, "combat", "COMBAT\nAria\nLIFE 5\n", "Bridge Troll has beaten you.", "combatTrollLOSE", "If you lose, turn to 12 [linkArrowOff]", 0)]
-	[InlineData(11, 1, "ffcombat", "COMBAT\nAria\nLIFE 3\n", "has beaten you.", "ffWolfLOSE", "If the wolf beats you, turn to 12 [linkArrowOff]", 0)]
+	[InlineData(11, 1, "ffcombat", "COMBAT\nAria\nLIFE 3\n", "Grey Wolf has beaten you.", "ffWolfLOSE", "If the wolf beats you, turn to 12 [linkArrowOff]", 0)]
+	[InlineData(11, 1, "ffcombat", "COMBAT\nAria\nLIFE 3\n", "You have defeated Grey Wolf!", "ffWolfWIN", "If you beat the wolf, turn to 14 [linkArrowOff]", 3, "\"attackID\": \"hound\", ")]
 	[InlineData(13, 20, "zombat", "ZOMBIES!\nAria\nLIFE 20\n", "You and Cellar Zombie break off the fight.", "zombatCellarDRAW", "slip past them: turn to 14 [linkArrowOff]", 20)]
-	public void FightsRunRoundsToTheirOutcome(int section, int vitality, string type, string sheet, string ending, string outcome, string link, int lifeAfter)
+	[InlineData(13, 20, "zombat", "ZOMBIES!\nHound\nLIFE 20\n", "You and Cellar Zombie break off the fight.", "zombatCellarDRAW", "slip past them: turn to 14 [linkArrowOff]", 20, "\"noPlayer\": 1, \"proxies\": [\"hound\"], ")]
+	public void FightsRunRoundsToTheirOutcome(int section, int vitality, string type, string sheet, string ending, string outcome, string link, int lifeAfter, string linkFields = "")
 	{
 		PlayerRun run = Seed(section, vitality, true, type != "ffcombat");
+		string data = run.CopyGameData(), config = Path.Combine(data, "Config", "GameConfig.txt"), file = Path.Combine(data, "GAML", "GA1_160", "GA1_160_" + section + ".txt");
+		File.WriteAllText(config, File.ReadAllText(config).Replace(" damage\": 2,", " damage\": 3,"));
+		File.WriteAllText(file, File.ReadAllText(file).Replace("\"enemyID\"", linkFields + "\"enemyID\""));
+		run.AutosaveCharacter("Aria", section, Fighter(vitality, 10, 2, 2).Append(Item("hound", "item", "Hound", 20, 0, 0, ",\"attackValue\":2,\"defendValue\":2")).ToArray());
 		string rounds = type == "combat" ? string.Concat(Enumerable.Repeat(string.Format(Round, CheatToLose, CheatToLose), 6))
-			: type == "zombat" ? string.Concat(Enumerable.Repeat(string.Format(Round, CheatToLose, CheatToWin), 3))
-			: "tap Attack\nwait 2\n" + string.Concat(Enumerable.Repeat(LuckRound, 8));
+			: type == "zombat" ? "tap Options\nwait 2\nkey Menu\nwait 2\n" + string.Concat(Enumerable.Repeat(string.Format(Round, CheatToLose, CheatToWin), 3))
+			: "tap Attack\nwait 2\nscreen\n" + string.Concat(Enumerable.Repeat(LuckRound, 8));
 		string output = run.Play(Continue + "key Alpha1\nwait 1.5\nscreen\n" + rounds + "screen\ntap Continue\nwait 2\nscreen");
 		string[] screens = Screens(output);
 
+		Assert.DoesNotContain("Exception", output);
 		Assert.Contains(sheet, screens[0]);
 		Assert.Contains(ending, output);
 		Assert.Equal(1, run.Quantity(outcome));
 		Assert.Equal(lifeAfter, run.Quantity("vitality"));
 		Assert.Contains(link, screens.Last());
 		if (type == "ffcombat") Assert.Matches("(Lucky|Unlucky)!", output);
+		// each blow takes the configured damage off the life the screen before showed
+		for (int i = 1; type == "ffcombat" && i < screens.Length; i++)
+		{
+			Match blow = Regex.Match(screens[i], "(Grey Wolf wounds you|You wound Grey Wolf) for 3 damage");
+			string who = blow.Groups[1].Value.StartsWith("You") ? "Grey Wolf" : "Aria";
+			if (blow.Success) Assert.Equal(Life(screens[i - 1], who) - 3, Life(screens[i], who));
+		}
 		if (type == "combat") Assert.Contains("LIFE -1 [strikeThrough]", output);
 	}
 
@@ -109,7 +130,7 @@ public class RollsTests
 
 // The combat rules the fights rest on: a roll counts its highest die; an attack hits when it beats the
 // defence (bonuses added, a tie misses) and then does its roll in damage; a round's sides go proxy, player,
-// enemy 1, enemy 2, the living attacking the first living foe.
+// enemy 1, enemy 2, the living attacking the first living foe; the round is complete when the living have rolled.
 [Collection("engine")]
 public class CombatRulesTests
 {
@@ -216,5 +237,18 @@ public class CombatRulesTests
 		round.rollNext();
 		Assert.Equal("Goblin", round.currentSide.attacker.combatantName);
 		Assert.Equal("Aria", round.currentSide.defender.combatantName);
+		Assert.False(round.isComplete());
+		round.rollNext();
+		Assert.True(round.isComplete());
+
+		// a lone enemy that falls to the proxy leaves the player's side no foe: the round ends
+		round.proxy = Fighter("Dog", 3, 1, 1);
+		round.enemy1.life = 8;
+		round.enemy2 = null;
+		round.resetRound();
+		round.rollNext();
+		round.rollNext();
+		round.enemy1.life = 0;
+		Assert.Null(round.sideForNextRoll());
 	}
 }

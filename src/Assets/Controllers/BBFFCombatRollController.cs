@@ -126,7 +126,7 @@ public class BBFFCombatRollController : BBCombatRollController
 
 	public void ffPlayerWasHit()
 	{
-		player.life -= 2;
+		player.life -= BBConfigManager.instance.intForKey("ffenemy damage");
 		combatSheet.updateStats();
 		resetPopup();
 		string damageText = string.Empty + BBConfigManager.instance.intForKey("ffenemy damage");
@@ -145,7 +145,7 @@ public class BBFFCombatRollController : BBCombatRollController
 
 	public void ffPlayerDidHit()
 	{
-		enemy1.life -= 2;
+		enemy1.life -= BBConfigManager.instance.intForKey("ffplayer damage");
 		combatSheet.updateStats();
 		resetPopup();
 		string damageText = string.Empty + BBConfigManager.instance.intForKey("ffplayer damage");

@@ -113,7 +113,6 @@ public class BBCombatRollController : BBGenericRollController
 	public void roll() {
 		rollCount++;
 		round.rollNext();
-		player.attackBonus = 1;
 		
 		fitnessRoll = false;
 		rollTheDice();
@@ -187,8 +186,10 @@ public class BBCombatRollController : BBGenericRollController
 	}
 	
 	public void startNextSide() {
-		player.attackBonus = 0;
-		player.defendBonus = 0;
+		if (player!=null) {
+			player.attackBonus = 0;
+			player.defendBonus = 0;
+		}
 		didCheckFitness = false;
 		combatSheet.hideFitnessBonus();
 		
@@ -447,7 +448,7 @@ public class BBCombatRollController : BBGenericRollController
 		BBCombatSide cSide = round.currentSide;
 		
 		BBCombatant cDefender = cSide.attacker;
-		if (cDefender==null)
+		if ((cDefender==null)||(cDefender==player))
 			cDefender = enemy1;
 		
 		popupContent = configWithInsert("combat lose", cDefender.combatantName);
@@ -477,7 +478,8 @@ public class BBCombatRollController : BBGenericRollController
 	//apply...
 	public void applyResultsToCharacter() {
 		BBInventoryItem lifeItem = gameController.character.firstItemOfType("lifeStat");
-		lifeItem.resetQuantity(player.life);
+		if (player!=null)
+			lifeItem.resetQuantity(player.life);
 		if (lifeItem.quantity<0) lifeItem.resetQuantity(0);
 		
 		// PROXYAPPLYING
@@ -490,7 +492,8 @@ public class BBCombatRollController : BBGenericRollController
 	}
 	
 	public void updatePlayerStandin() {
-		player.updateWithCharacter(gameController.character);
+		if (player!=null)
+			player.updateWithCharacter(gameController.character);
 		combatSheet.updateStats();
 	}
 	
@@ -641,11 +644,15 @@ public class BBCombatRollController : BBGenericRollController
 
 		BBInventoryItem lifeItem = gameController.character.firstItemOfType("lifeStat");		
 		playerLifeSave = lifeItem.quantity;
-		lifeItem.resetQuantity(player.life); if (lifeItem.quantity<0) lifeItem.resetQuantity(0);
+		if (player!=null) {
+			lifeItem.resetQuantity(player.life); if (lifeItem.quantity<0) lifeItem.resetQuantity(0);
+		}
 		
 		BBInventoryItem fitItem = gameController.character.firstItemOfType("talentStat");	
 		playerFitSave = fitItem.preBonusQuantity;
-		fitItem.resetQuantity(player.fitness); if (fitItem.quantity<0) fitItem.resetQuantity(0);
+		if (player!=null) {
+			fitItem.resetQuantity(player.fitness); if (fitItem.quantity<0) fitItem.resetQuantity(0);
+		}
 		
 		BBPopupController.instance.popupCombatOptionsWindow(gameObject, "optionsDidClose");
 	}

@@ -34,7 +34,7 @@ public class BBCombatRound
 	
 	public bool isComplete() {
 		foreach(BBCombatSide cSide in sides) {
-			if (!cSide.isComplete()) {
+			if ((cSide.attacker!=null)&&(cSide.attacker.life>0)&&(!cSide.isComplete())) {
 				return false;
 			}
 		}
@@ -78,7 +78,7 @@ public class BBCombatRound
 				return cSide;
 			}
 			
-			if (enemy2.life>0) {
+			if ((enemy2!=null)&&(enemy2.life>0)) {
 				cSide.defender = enemy2;
 				return cSide;
 			}

@@ -85,7 +85,7 @@ public class BBCombatSide
 	public void rollDefend() {
 		defendRoll.dice = defender.defend;
 		defendRoll.roller = defender;
-		defendRoll.diceColorKey = attacker.defendDiceColorKey;
+		defendRoll.diceColorKey = defender.defendDiceColorKey;
 		
 		defendRoll.bonus = defender.defendBonus;
 		
@@ -119,7 +119,7 @@ public class BBCombatSide
 	
 	public string summary() {
 		if ((!didAttack)&&(!didDefend)) {
-			return "----------\\n";
+			return "----------\n";
 		}
 		
 		string summaryString = String.Empty;

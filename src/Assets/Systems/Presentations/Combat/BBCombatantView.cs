@@ -93,10 +93,10 @@ public class BBCombatantView : MonoBehaviour
 
 	public void resetPower()
 	{
-		defendValue.characterSize = characterSize;
 		combatant.defend = 0;
 		if ((Object)defendValue!=(Object)null)
 		{
+			defendValue.characterSize = characterSize;
 			defendValue.text = string.Empty;
 		}
 	}
