@@ -113,6 +113,8 @@ public class BBCombatRollController : BBGenericRollController
 	public void roll() {
 		rollCount++;
 		round.rollNext();
+		if (player!=null)
+			player.attackBonus = 1;
 		
 		fitnessRoll = false;
 		rollTheDice();
