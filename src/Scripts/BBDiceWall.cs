@@ -29,7 +29,8 @@ public class BBDiceWall : MonoBehaviour
 		transform.position = startPosition;
 		moving = true;
 		
-		StartCoroutine(doMove());
+		StopCoroutine("doMove");
+		StartCoroutine("doMove");
 	}
 	
 	void BBDiceWallStopMoving()

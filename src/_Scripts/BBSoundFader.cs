@@ -16,12 +16,14 @@ public class BBSoundFader : MonoBehaviour
 	public void  fadeIn() {
 		audio.volume = 0.001f;
 		audio.Play();
-		StartCoroutine(crossfade(playVolume));
+		StopCoroutine("crossfade");
+		StartCoroutine("crossfade", playVolume);
 	}
 	
 	// Called directly, start a coroutine and fade.
 	public void  fadeOut() {
-		StartCoroutine(crossfade(0));
+		StopCoroutine("crossfade");
+		StartCoroutine("crossfade", 0f);
 	}
 	
 	// Do NOT call directly.

@@ -170,6 +170,7 @@ namespace UnityEngine
 			if (k == KeyCode.Return || k == KeyCode.KeypadEnter) Input.hostText += "\n";
 		}
 		public static void TypeText(string s) { Input.hostText += s; }
+		public static void SetTouches(params Touch[] touches) { Input.hostTouches = touches; }
 		public static void SetScreen(int w, int h) { Screen.w = w; Screen.h = h; }
 
 		// ---- object lifecycle ----

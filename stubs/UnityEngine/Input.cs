@@ -10,6 +10,7 @@ namespace UnityEngine
 		internal static bool hostPressed;
 		internal static readonly List<KeyCode> hostKeys = new List<KeyCode>();
 		internal static string hostText = "";
+		internal static Touch[] hostTouches = new Touch[0];
 
 		// what this frame sees
 		static Vector3 mouse;
@@ -17,6 +18,7 @@ namespace UnityEngine
 		static readonly List<KeyCode> keysDown = new List<KeyCode>();
 		static readonly List<KeyCode> keysUp = new List<KeyCode>();
 		static string text = "";
+		static Touch[] touchList = new Touch[0];
 
 		// A pressed key is down (and held) the frame it is pressed and up the next frame.
 		internal static void BeginFrame()
@@ -31,6 +33,7 @@ namespace UnityEngine
 			hostKeys.Clear();
 			text = hostText;
 			hostText = "";
+			touchList = hostTouches;
 		}
 
 		public static Vector3 mousePosition { get { return mouse; } }
@@ -55,10 +58,10 @@ namespace UnityEngine
 		}
 		static float Axis(KeyCode a, KeyCode b) { return GetKey(a) || GetKey(b) ? 1f : 0f; }
 
-		// The Player uses the mouse: no touches and no tilt.
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { return new Touch(); }
+		// The Player uses the mouse and no tilt; touches come only from Engine.SetTouches.
+		public static int touchCount { get { return touchList.Length; } }
+		public static Touch[] touches { get { return touchList; } }
+		public static Touch GetTouch(int index) { return touchList[index]; }
 		public static Vector3 acceleration { get { return Vector3.zero; } }
 	}
 

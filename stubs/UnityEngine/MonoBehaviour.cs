@@ -22,8 +22,12 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return Scheduler.Start(this, routine);
+			Coroutine co = Scheduler.Start(this, routine);
+			if (co != null) co.methodName = methodName;
+			return co;
 		}
+		// like Unity, stops only the coroutines started by this name
+		public void StopCoroutine(string methodName) { Scheduler.Stop(this, methodName); }
 	}
 
 	public class YieldInstruction { }
@@ -38,6 +42,7 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
+		internal string methodName;             // when started by name
 		internal bool done;
 		internal int resumeFrame;
 		internal double resumeTime;
@@ -163,10 +168,10 @@ namespace UnityEngine
 			invokes.Add(new Invocation { owner = owner, name = name, due = Engine.time + delay });
 		}
 
-		static void Stop(MonoBehaviour owner)
+		internal static void Stop(MonoBehaviour owner, string methodName = null)
 		{
 			foreach (Coroutine co in running.ToArray()) {
-				if (co.owner == owner) {
+				if (co.owner == owner && (methodName == null || co.methodName == methodName)) {
 					co.done = true;
 					running.Remove(co);
 				}

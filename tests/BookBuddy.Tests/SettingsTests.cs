@@ -6,7 +6,7 @@ using Xunit;
 using static PlayerRun;
 
 // J12 settings and J14 sound through the Player, then the rules they rest on: the toggle switches,
-// BBSoundFX's gates, and BBConfigManager's typed lookups.
+// BBSoundFX's gates, BBConfigManager's typed lookups, the sprites and scrollers of the lists and the picture's zoom.
 [Collection("engine")]
 public class SettingsTests
 {
@@ -170,6 +170,146 @@ public class SettingsTests
 		Assert.Same(click, fx.sources[0].clip);
 		fx.BBCrossfadeToCombat();
 		Assert.True(fx.musicSourceCombat.audio.isPlaying);
+	}
+
+	// A one-way animation holds its last frame however often it is stepped; a dynamic sprite whose key has no
+	// sprite yet goes on redrawing.
+	[Fact]
+	public void SpriteAnimationsHoldTheirLastFrameAndKeepRedrawing()
+	{
+		UseGameData();
+		GameObject go = new GameObject("Book");
+		BBDirectionalSpriteAnimation book = (BBDirectionalSpriteAnimation)go.AddComponent(typeof(BBDirectionalSpriteAnimation));
+		book.neutralPrefix = book.forwardPrefix = book.reversePrefix = "bookAnim";
+		book.neutralFrameCount = 1;
+		book.forwardFrameCount = book.reverseFrameCount = 3;
+		book.loops = false;
+		Engine.Frame();
+		book.setDirection(1);
+		for (int i = 0; i < 5; i++) book.updateFrame();
+
+		GameObject prefab = Engine.CreatePrefab("Pending");
+		BBSpriteController sprite = (BBSpriteController)prefab.AddComponent(typeof(BBSpriteController));
+		sprite.dynamic = true;
+		sprite.atlasKey = "notYetInTheAtlas";
+		StringWriter errors = new StringWriter();
+		TextWriter stderr = Console.Error;
+		Console.SetError(errors);
+		GameObject pending;
+		try
+		{
+			pending = (GameObject)UnityEngine.Object.Instantiate(prefab);
+		}
+		finally
+		{
+			Console.SetError(stderr);
+		}
+		Assert.DoesNotContain("autoUpdate", errors.ToString());
+		UnityEngine.Object.Destroy(go);
+		UnityEngine.Object.Destroy(pending);
+		Engine.Frame();
+	}
+
+	// Dragging a list right sends one swipe, however long the drag is held; dragging a frame's nub puts it
+	// under the mouse, wherever the frame stands.
+	[Fact]
+	public void ScrollersSwipeOnceAndTheNubFollowsTheMouse()
+	{
+		UseGameData();
+		Camera camera = ScreenCamera();
+		GameObject list = new GameObject("List");
+		SwipeCounter counter = (SwipeCounter)list.AddComponent(typeof(SwipeCounter));
+		BBScrollController scroller = (BBScrollController)list.AddComponent(typeof(BBScrollController));
+		scroller.objectToScroll = scroller.delegateObject = list;
+		scroller.delegateAction = "scrolled";
+		scroller.swipeAction = "swiped";
+		foreach (float x in new float[] { 100, 160, 170, 180 })
+		{
+			Engine.SetMouse(new Vector3(x, 300, 0), true);
+			Engine.Frame();
+		}
+		Engine.SetMouse(Vector3.zero, false);
+		Engine.Frame();
+		Assert.Equal(1, counter.swipes);
+		UnityEngine.Object.Destroy(list);
+
+		GameObject frame = new GameObject("Frame");
+		frame.transform.position = new Vector3(0, 100, 0);
+		BBFrameScroll scroll = (BBFrameScroll)frame.AddComponent(typeof(BBFrameScroll));
+		scroll.height = 400;
+		scroll.ScrollStart = FramePart(frame, "linkArrowOff");
+		scroll.ScrollMid = FramePart(frame, "linkArrowOff");
+		scroll.ScrollEnd = FramePart(frame, "linkArrowOff");
+		scroll.ScrollNub = FramePart(frame, "linkArrowOff");
+		scroll.ScrollBG = FramePart(frame, "linkArrowOff");
+		BBScrollController bar = (BBScrollController)scroll.ScrollBG.gameObject.AddComponent(typeof(BBScrollController));
+		bar.objectToScroll = new GameObject("Lines");
+		bar.objectToScroll.transform.parent = frame.transform;
+		bar.requireMouseOver = bar.clickedOn = true;
+		Engine.SetMouse(camera.WorldToScreenPoint(new Vector3(0, 110, 0)), true);
+		Engine.Frame();
+		Assert.Equal(110f, scroll.ScrollNub.transform.position.y, 2);
+		Engine.SetMouse(Vector3.zero, false);
+		UnityEngine.Object.Destroy(frame);
+		UnityEngine.Object.Destroy(camera.gameObject);
+		Engine.Frame();
+	}
+
+	// A second finger put down during a one-finger drag starts the pinch where both fingers are: the picture
+	// grows by the fingers' spread from then on, with no jump.
+	[Fact]
+	public void PinchAfterADragZoomsByTheSpread()
+	{
+		Camera camera = ScreenCamera();
+		GameObject zoom = new GameObject("Zoom");
+		zoom.transform.localScale = new Vector3(2, 2, 1);
+		BBZoomToucher toucher = (BBZoomToucher)zoom.AddComponent(typeof(BBZoomToucher));
+		toucher.minScale = 1;
+		toucher.maxScale = 4;
+		Touch first = new Touch { position = new Vector2(100, 300), phase = TouchPhase.Began };
+		Touch second = new Touch { fingerId = 1, position = new Vector2(220, 300), phase = TouchPhase.Began };
+		Engine.SetTouches(first);
+		Engine.Frame();
+		first.position.x = 120;
+		first.phase = TouchPhase.Moved;
+		Engine.SetTouches(first);
+		Engine.Frame();
+		first.phase = TouchPhase.Stationary;
+		Engine.SetTouches(first, second);
+		Engine.Frame();
+		second.position.x = 240;
+		second.phase = TouchPhase.Moved;
+		Engine.SetTouches(first, second);
+		Engine.Frame();
+		Assert.Equal(2.4f, zoom.transform.localScale.x, 3);
+		Engine.SetTouches();
+		UnityEngine.Object.Destroy(zoom);
+		UnityEngine.Object.Destroy(camera.gameObject);
+		Engine.Frame();
+	}
+
+	static Camera ScreenCamera()
+	{
+		Camera camera = (Camera)new GameObject("ScreenCamera").AddComponent(typeof(Camera));
+		camera.orthographic = true;
+		camera.orthographicSize = 512;
+		camera.transform.position = new Vector3(0, 0, -100);
+		return camera;
+	}
+
+	static BBSpriteController FramePart(GameObject frame, string key)
+	{
+		GameObject go = new GameObject(key);
+		go.transform.parent = frame.transform;
+		BBSpriteController sprite = (BBSpriteController)go.AddComponent(typeof(BBSpriteController));
+		sprite.atlasKey = key;
+		return sprite;
+	}
+
+	class SwipeCounter : MonoBehaviour
+	{
+		public int swipes;
+		void swiped() { swipes++; }
 	}
 
 	static BBSoundFader Fader(GameObject parent, string clip)

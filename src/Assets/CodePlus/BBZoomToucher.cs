@@ -239,7 +239,7 @@ public class BBZoomToucher : MonoBehaviour
 		multiTouch=true;
 		Touch touch0=Input.GetTouch(0);
 		Touch touch1=Input.GetTouch(1);
-		if(touchDown)
+		if(touchDown || touch0.phase==TouchPhase.Began || touch1.phase==TouchPhase.Began)
 		{
 			touchDown1=touch0.position;
 			touchDown2=touch1.position;
@@ -260,7 +260,11 @@ public class BBZoomToucher : MonoBehaviour
 		currScale.x*=scale;
 		currScale.y*=scale;
 		transform.localScale=currScale;
-		if(scale == 1) return;
+		if(scale == 1) {
+			touchDown1=touch0.position;
+			touchDown2=touch1.position;
+			return;
+		}
 		Vector3 touchA=Camera.main.ScreenToWorldPoint(touchDown1);
 		Vector3 touchB=Camera.main.ScreenToWorldPoint(touchDown2);
 		touchA.z=transform.position.z;
@@ -287,7 +291,7 @@ public class BBZoomToucher : MonoBehaviour
 	public void handleClickZoom(float scale)
 	{
 		if(scale<minScale)
-			scale=minViewScale;
+			scale=minScale;
 		
 		if(scale>maxScale)
 			scale=maxScale;

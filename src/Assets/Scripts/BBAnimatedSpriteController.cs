@@ -23,7 +23,7 @@ public class BBAnimatedSpriteController : BBSpriteController {
 			yield return new WaitForSeconds(frameTime);
 		}
 		if (backAndForth) {
-			for (int i = frames; i >= 1; i--) {
+			for (int i = frames - 1; i >= 1; i--) {
 				setFrame(i);
 				yield return new WaitForSeconds(frameTime);
 			}

@@ -18,6 +18,7 @@ public class BBScrollController : MonoBehaviour {
 	Vector3 swipeDown;
 	BBSettingsList listScript;
 	public bool clickedOn;
+	bool swiped;
 
 	// Use this for initialization
 	void Start () {
@@ -31,6 +32,7 @@ public class BBScrollController : MonoBehaviour {
 		if (Input.GetMouseButtonDown(0) && !requireMouseOver) {
 			mouseDown = Input.mousePosition;
 			swipeDown = mouseDown;
+			swiped = false;
 		} else if (Input.GetMouseButton(0) && !requireMouseOver) {
 			Camera usefulCamera = null;
 			if (listScript != null && listScript.popupCamera != null) {
@@ -54,7 +56,8 @@ public class BBScrollController : MonoBehaviour {
 			mouseDown = Input.mousePosition;
 			
 			//	do "swipe" detection
-			if (Mathf.Abs(mouseDown.y - swipeDown.y) < 20 && mouseDown.x - swipeDown.x > 50 && delegateObject != null && swipeAction != null) {
+			if (!swiped && Mathf.Abs(mouseDown.y - swipeDown.y) < 20 && mouseDown.x - swipeDown.x > 50 && delegateObject != null && swipeAction != null) {
+				swiped = true;
 				delegateObject.SendMessage(swipeAction, SendMessageOptions.DontRequireReceiver);
 			}
 			

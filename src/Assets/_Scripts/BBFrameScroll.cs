@@ -70,8 +70,7 @@ public class BBFrameScroll : MonoBehaviour
 	{
 		if(Input.GetMouseButton(0) && theScroller.clickedOn)
 		{
-			updateScrollController(gameObject.transform.position.y +
-			Camera.main.ScreenToWorldPoint(Input.mousePosition).y);
+			updateScrollController(Camera.main.ScreenToWorldPoint(Input.mousePosition).y);
 		}
 		else if(Input.GetAxis("Mouse ScrollWheel") != 0f)
 		{

@@ -41,14 +41,18 @@ public class BBTabSlider : MonoBehaviour {
 		if(areShowing){
 			return;
 		}
-		StartCoroutine(doShow());
+		areShowing = true;
+		StopCoroutine("doHide");
+		StartCoroutine("doShow");
 	}
 	
 	public void startHide(){
 		if(!areShowing){
 			return;
 		}
-		StartCoroutine(doHide());
+		areShowing = false;
+		StopCoroutine("doShow");
+		StartCoroutine("doHide");
 	}
 	
 	public void toggle(){

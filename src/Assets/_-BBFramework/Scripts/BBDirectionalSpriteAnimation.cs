@@ -79,6 +79,9 @@ public class BBDirectionalSpriteAnimation : BBSpriteController {
         if (loops) {
             if (currentFrame >= currentSprites.Length) currentFrame = 0;
         }
+        else {
+            if (currentFrame >= currentSprites.Length) currentFrame = currentSprites.Length - 1;
+        }
         
         if (flipHoriz) transform.localScale = new Vector3(-currentSprites[currentFrame].width,  currentSprites[currentFrame].height, 1);
         else transform.localScale = new Vector3(currentSprites[currentFrame].width,  currentSprites[currentFrame].height, 1);

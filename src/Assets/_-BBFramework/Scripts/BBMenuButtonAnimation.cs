@@ -22,11 +22,12 @@ public class BBMenuButtonAnimation :MonoBehaviour {
     }
 
     void doTouchUp() {
-        StartCoroutine ( doAnimation() );
+        StopCoroutine ( "doAnimation" );
+        StartCoroutine ( "doAnimation" );
     }
 
     IEnumerator doAnimation() {
-        int frameIndex = 0;
+        int frameIndex = startFrame;
         bool animate = true;
         int increment = 1;
         while (animate) {
@@ -39,17 +40,17 @@ public class BBMenuButtonAnimation :MonoBehaviour {
                     frameIndex = endFrame;
                 }
                 else if (loop) {
-                    frameIndex = 0;
+                    frameIndex = startFrame;
                 }
                 else {
                     animate = false;
                 }
             }
 
-            if (frameIndex < 0) {
+            if (frameIndex < startFrame) {
                 if (loop) {
                     increment = 1;
-                    frameIndex = 0;
+                    frameIndex = startFrame;
                 }
                 else {
                     animate = false;

@@ -15,6 +15,7 @@ public class BBSpriteButton : BBTouchable {
 
     float lastTouchUpTime;
     float lastTouchDownTime;
+    float lastTouchCancelTime;
 
     void Start() {
         if (gameObject.collider == null) print ("NO COLLIDER FOR BUTTON: " + name);
@@ -57,8 +58,8 @@ public class BBSpriteButton : BBTouchable {
     }
 
     public void notifyTouchCancel() {
-        if (Time.timeSinceLevelLoad - lastTouchUpTime < debounceDelay) return;
-        lastTouchUpTime = Time.timeSinceLevelLoad;
+        if (Time.timeSinceLevelLoad - lastTouchCancelTime < debounceDelay) return;
+        lastTouchCancelTime = Time.timeSinceLevelLoad;
         target.SendMessage(touchMessageCancel, SendMessageOptions.DontRequireReceiver);
     }
 }

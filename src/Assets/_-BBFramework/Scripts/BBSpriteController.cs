@@ -150,15 +150,15 @@ public class BBSpriteController : MonoBehaviour {
     public virtual void show() {
         if (!hidden) return;
         hidden = false;
-        if (sprite == null) return;
-        sprite.update(myTransform, spriteID, hidden);
         this.tag = showingTag;
         gameObject.layer = savedLayer;
+        if (sprite == null) return;
+        sprite.update(myTransform, spriteID, hidden);
     }
 
     IEnumerator autoUpdate() {
         while (true) {
-            sprite.update(myTransform, spriteID, hidden);
+            if (sprite != null) sprite.update(myTransform, spriteID, hidden);
             yield return new WaitForSeconds(updateTime);
         }
     }
