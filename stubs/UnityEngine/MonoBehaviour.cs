@@ -10,6 +10,7 @@ namespace UnityEngine
 		public static void print(object message) { Debug.Log(message); }
 
 		public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time); }
+		public void CancelInvoke(string methodName) { Scheduler.CancelInvoke(this, methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Scheduler.Start(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -166,6 +167,11 @@ namespace UnityEngine
 		internal static void AddInvoke(MonoBehaviour owner, string name, float delay)
 		{
 			invokes.Add(new Invocation { owner = owner, name = name, due = Engine.time + delay });
+		}
+
+		internal static void CancelInvoke(MonoBehaviour owner, string name)
+		{
+			invokes.RemoveAll(i => i.owner == owner && i.name == name);
 		}
 
 		internal static void Stop(MonoBehaviour owner, string methodName = null)

@@ -147,6 +147,7 @@ public class BBCombatSheetController : MonoBehaviour
 	
 	public void cameraDidFinishAnimatingOut() {
 		canPopupMenuNotice = false;
+		CancelInvoke("resetMenuPopup");
 		reset();
 	}
 	
