@@ -71,7 +71,7 @@ public class GAPSmart
 			if (currSection.tokenList[lIndex] is BBStoryLink)
 			{
 				linkCount++;
-                if((currSection.tokenList[lIndex] as BBStoryLink).type == (BBLinkType)findType &&
+                if((currSection.tokenList[lIndex] as BBStoryLink).type == findType &&
                    (currSection.tokenList[lIndex] as BBStoryLink).isActiveFor(character))
 				{
                     theGAP.visitedSections[currSection.sectionID].forwardLinks[linkCount - 1].linkTaken += 1;

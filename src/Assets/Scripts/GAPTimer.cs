@@ -32,7 +32,7 @@ public class GAPTimer : MonoBehaviour
             if(_guiText != null) {
                 _guiText.text = getTimeString();
                 _guiText.text += "\nCurrent End Count: " + theGap.getEndCount();
-                _guiText.text += "\nEnds Found Per Min: " + ((float)theGap.getEndCount() / (float)(_timerValue / 60.0f));
+                _guiText.text += "\nEnds Found Per Min: " + ((float)theGap.getEndCount() / (_timerValue / 60.0f));
                 _guiText.text += "\nFound Sections: " + theGap.getSectionFound() + "/" + theGap.visitedSections.Length +
                     " Links: " + theGap.getLinkFound() + "/" + theGap.getLinkTotal();
                 _guiText.text += "\nDone Sections: " + theGap.getSectionDone();
@@ -48,7 +48,7 @@ public class GAPTimer : MonoBehaviour
     public string getTimeString()
     {
         string timeString;
-        int timerDec = Mathf.FloorToInt(((float)_timerValue - Mathf.Floor(_timerValue))*100.0f);
+        int timerDec = Mathf.FloorToInt((_timerValue - Mathf.Floor(_timerValue))*100.0f);
         int timerInt = Mathf.FloorToInt(_timerValue);
 
         int mins = timerInt / 60;
