@@ -212,8 +212,8 @@ public class GAPSmart
         int minCount = -1;
 
 		//Trade Only Logic
-		int tradeCount = -1;
-		int tNum = -1;
+		int tradeLinkIndex = -1;
+		int tradeTokenIndex = -1;
 		int minTradeCount = -1;
 		
 		for (int lIndex = 0; lIndex < currSection.tokenList.Count; lIndex++)
@@ -228,8 +228,8 @@ public class GAPSmart
 					if (minTradeCount == -1 ||
 					    theGAP.visitedSections[currSection.sectionID].forwardLinks[linkCount - 1].linkTaken < minTradeCount)
 	               {
-	                   tradeCount = linkCount - 1;
-	                   tNum = lIndex;
+	                   tradeLinkIndex = linkCount - 1;
+	                   tradeTokenIndex = lIndex;
 	                   minTradeCount = theGAP.visitedSections[currSection.sectionID].forwardLinks[linkCount - 1].linkTaken;
 	                   continue;
 	                }
@@ -281,10 +281,10 @@ public class GAPSmart
 		}
 		
 		//Trade Only Logic
-		if (minCount > 0 && tradeCount >= 0)
+		if (minCount > 0 && tradeLinkIndex >= 0)
 		{
-			theGAP.visitedSections[currSection.sectionID].forwardLinks[tradeCount].linkTaken += 1;
-            (currSection.tokenList[tNum] as BBTradeLink).applyTrade(character);
+			theGAP.visitedSections[currSection.sectionID].forwardLinks[tradeLinkIndex].linkTaken += 1;
+            (currSection.tokenList[tradeTokenIndex] as BBTradeLink).applyTrade(character);
 		}
 		
         theGAP.visitedSections[currSection.sectionID].forwardLinks[currLinkIndex].linkTaken += 1;
