@@ -419,10 +419,10 @@ public class GAPSmart
 
         List<bool> linksTaken = new List<bool>();
 
-        for (int lIndex = tempStart; lIndex <= tempEnd; lIndex += tempIncrement)
+        for (int rollValue = tempStart; rollValue <= tempEnd; rollValue += tempIncrement)
         {
             BBCharacter copyChar = character.deepCopy();
-            BBInventoryItem temp = new BBInventoryItem(rollLink.gameID, "roll", rollLink.gameID, lIndex, 0);
+            BBInventoryItem temp = new BBInventoryItem(rollLink.gameID, "roll", rollLink.gameID, rollValue, 0);
             copyChar.pickupItem(temp);
             
             linkQueue.AddRange(splitLinkUnique(currSection, copyChar, stepCount, linksTaken));
@@ -498,10 +498,10 @@ public class GAPSmart
         
         List<bool> linksTaken = new List<bool>();
 
-        for (int lIndex = tempStart; lIndex <= tempEnd; lIndex += tempIncrement)
+        for (int rollValue = tempStart; rollValue <= tempEnd; rollValue += tempIncrement)
         {
             BBCharacter copyChar = character.deepCopy();
-            copyChar.pickupItemWithID(rollLink.statID, rollLink.baseValue + lIndex, 0);
+            copyChar.pickupItemWithID(rollLink.statID, rollLink.baseValue + rollValue, 0);
             
             linkQueue.AddRange(splitLinkUnique(currSection, copyChar, stepCount, linksTaken));
         }
