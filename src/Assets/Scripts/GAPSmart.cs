@@ -28,15 +28,15 @@ public class GAPSmart
 
         //check to see if already visited this point
         string tempCheckID = "_GAP_visited_" + gapNext.sectionNumber + "_step_" + gapNext.stepCount;
-        int tempCheckRet = gapNext.character.inventoryItemQuantity(
+        int visitCount = gapNext.character.inventoryItemQuantity(
             gapNext.character.visitedSectionKey(gapNext.sectionNumber));
-        if (tempCheckRet > 0)
+        if (visitCount > 0)
         {
-            tempCheckID = tempCheckID + "_return_" + tempCheckRet;
+            tempCheckID = tempCheckID + "_return_" + visitCount;
         }
 
         //see if maxt visits has been reached
-        if (tempCheckRet > theGAP.maxVisitCount)
+        if (visitCount > theGAP.maxVisitCount)
         {
             foundEnding(gapNext.character, GAPEndType.LOOP, gapNext.sectionNumber, gapNext.stepCount);
             gapNext = null;
@@ -47,9 +47,9 @@ public class GAPSmart
         gapNext.character.pickupItem(temp);
 
         gapNext.stepCount++;
-        int prevGap = gapNext.sectionNumber;
+        int sectionNumber = gapNext.sectionNumber;
         gapNext = handleSection(gapNext);
-        prevSection = prevGap;
+        prevSection = sectionNumber;
         if (gapNext == null)
         {
             prevSection = 0;
