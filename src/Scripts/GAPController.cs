@@ -640,17 +640,17 @@ public class GAPCharacter
 		{
 			//this is a list of Item Hashes
 			ArrayList itemList = charData["itemList"] as ArrayList;
-			foreach (Hashtable lister in itemList)
+			foreach (Hashtable itemData in itemList)
 			{
-				if (lister["slots"] != null)
+				if (itemData["slots"] != null)
 				{				
-					character.pickupItemWithID(lister["gameID"] as string, int.Parse(lister["quantity"] as string), 
-															int.Parse(lister["slots"] as string));	
+					character.pickupItemWithID(itemData["gameID"] as string, int.Parse(itemData["quantity"] as string), 
+															int.Parse(itemData["slots"] as string));	
 				}
 				else
 				{
-					character.pickupItemWithID(lister["gameID"] as string, 
-													int.Parse(lister["quantity"] as string));
+					character.pickupItemWithID(itemData["gameID"] as string, 
+													int.Parse(itemData["quantity"] as string));
 				}
 			}
 		}
