@@ -24,7 +24,7 @@ public class BBCombatantView : MonoBehaviour
 	private void Init()
 	{
 		reset();
-		if ((Object)defendLabel!=(Object)null)
+		if (defendLabel!=null)
 		{
 			characterSize = defendLabel.characterSize;
 		}
@@ -33,15 +33,15 @@ public class BBCombatantView : MonoBehaviour
 	public void resetLabels()
 	{
 		lifeLabel.text = BBConfigManager.instance.stringForKey("combat life title");
-		if ((Object)skillLabel!=(Object)null)
+		if (skillLabel!=null)
 		{
 			skillLabel.text = BBConfigManager.instance.stringForKey("combat skill title");
 		}
-		if ((Object)attackLabel!=(Object)null)
+		if (attackLabel!=null)
 		{
 			attackLabel.text = BBConfigManager.instance.stringForKey("combat attack title");
 		}
-		if ((Object)defendLabel!=(Object)null)
+		if (defendLabel!=null)
 		{
 			defendLabel.text = BBConfigManager.instance.stringForKey("combat defend title");
 		}
@@ -61,20 +61,20 @@ public class BBCombatantView : MonoBehaviour
 		lifeScratchout.hide();
 		attackScratchout.hide();
 		defendScratchout.hide();
-		if ((Object)talentScratchout!=(Object)null)
+		if (talentScratchout!=null)
 		{
 			talentScratchout.hide();
 		}
 		lifeValue.text = string.Empty;
-		if ((Object)skillValue!=(Object)null)
+		if (skillValue!=null)
 		{
 			skillValue.text = string.Empty;
 		}
-		if ((Object)attackValue!=(Object)null)
+		if (attackValue!=null)
 		{
 			attackValue.text = string.Empty;
 		}
-		if ((Object)defendValue!=(Object)null)
+		if (defendValue!=null)
 		{
 			defendValue.text = string.Empty;
 		}
@@ -94,7 +94,7 @@ public class BBCombatantView : MonoBehaviour
 	public void resetPower()
 	{
 		combatant.defend = 0;
-		if ((Object)defendValue!=(Object)null)
+		if (defendValue!=null)
 		{
 			defendValue.characterSize = characterSize;
 			defendValue.text = string.Empty;
@@ -107,15 +107,15 @@ public class BBCombatantView : MonoBehaviour
 		{
 			combatantName.setContent(combatant.combatantName);
 			lifeValue.text = combatant.life.ToString();
-			if ((Object)attackValue!=(Object)null)
+			if (attackValue!=null)
 			{
 				attackValue.text = combatant.attack.ToString();
 			}
-			if ((Object)defendValue!=(Object)null)
+			if (defendValue!=null)
 			{
 				defendValue.text = combatant.defend.ToString();
 			}
-			if ((Object)skillValue!=(Object)null)
+			if (skillValue!=null)
 			{
 				skillValue.text = combatant.fitness.ToString();
 			}
@@ -134,15 +134,15 @@ public class BBCombatantView : MonoBehaviour
 	{
 		nameScratchout.hide();
 		lifeScratchout.hide();
-		if ((Object)attackScratchout!=(Object)null)
+		if (attackScratchout!=null)
 		{
 			attackScratchout.hide();
 		}
-		if ((Object)defendScratchout!=(Object)null)
+		if (defendScratchout!=null)
 		{
 			defendScratchout.hide();
 		}
-		if ((Object)talentScratchout!=(Object)null)
+		if (talentScratchout!=null)
 		{
 			talentScratchout.hide();
 		}
@@ -152,15 +152,15 @@ public class BBCombatantView : MonoBehaviour
 	{
 		nameScratchout.show();
 		lifeScratchout.show();
-		if ((Object)attackScratchout!=(Object)null)
+		if (attackScratchout!=null)
 		{
 			attackScratchout.show();
 		}
-		if ((Object)defendScratchout!=(Object)null)
+		if (defendScratchout!=null)
 		{
 			defendScratchout.show();
 		}
-		if ((Object)talentScratchout!=(Object)null)
+		if (talentScratchout!=null)
 		{
 			talentScratchout.show();
 		}
