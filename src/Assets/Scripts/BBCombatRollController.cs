@@ -500,10 +500,8 @@ public class BBCombatRollController : BBGenericRollController
 	}
 	
 	public void resetCombat() {
-		BBCombatant cCombatant;
 		if (rollLink.record["noPlayer"]==null) {
-			cCombatant = new BBCombatant(gameController.character);
-			player = cCombatant;
+			player = new BBCombatant(gameController.character);
 			if (rollLink.record["attackID"]!=null) {
 				attackStatID = rollLink.record["attackID"] as string;
 				BBInventoryItem attackItem = gameController.character.inventoryItem(attackStatID);
@@ -516,13 +514,11 @@ public class BBCombatRollController : BBGenericRollController
 		ArrayList enemyStrings = rollLink.record["enemyID"] as ArrayList;
 		
 		Hashtable enemyObj = book.gameObjectWithID(enemyStrings[0] as string);
-		cCombatant = new BBCombatant(enemyObj);
-		enemy1 = cCombatant;
+		enemy1 = new BBCombatant(enemyObj);
 		
 		if (enemyStrings.Count > 1) {
 			enemyObj = book.gameObjectWithID(enemyStrings[1] as string);
-			cCombatant = new BBCombatant(enemyObj);
-			enemy2 = cCombatant;
+			enemy2 = new BBCombatant(enemyObj);
 		}
 		
 		// PROXIES
@@ -531,8 +527,7 @@ public class BBCombatRollController : BBGenericRollController
 			foreach(string proxyStringID in cProxies) {
 				BBInventoryItem pItem = gameController.character.inventoryItem(proxyStringID);
 				if ((pItem!=null)&&(pItem.quantity>0)) {
-					cCombatant = new BBCombatant(pItem);
-					proxy = cCombatant;
+					proxy = new BBCombatant(pItem);
 					proxyItem = pItem;
 					break;
 				}
