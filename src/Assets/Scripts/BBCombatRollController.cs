@@ -80,8 +80,8 @@ public class BBCombatRollController : BBGenericRollController
 	}
 	
 	public String configWithInsert(String configKey, String insertContent) {
-		String popupContent = BBConfigManager.instance.stringForKey(configKey);
-		return popupContent.Replace("<insert>", insertContent);
+		String configText = BBConfigManager.instance.stringForKey(configKey);
+		return configText.Replace("<insert>", insertContent);
 	}
 	
 	public override void reportValuesToSheet() {
@@ -449,11 +449,11 @@ public class BBCombatRollController : BBGenericRollController
 		
 		BBCombatSide cSide = round.currentSide;
 		
-		BBCombatant cDefender = cSide.attacker;
-		if ((cDefender==null)||(cDefender==player))
-			cDefender = enemy1;
+		BBCombatant cWinner = cSide.attacker;
+		if ((cWinner==null)||(cWinner==player))
+			cWinner = enemy1;
 		
-		popupContent = configWithInsert("combat lose", cDefender.combatantName);
+		popupContent = configWithInsert("combat lose", cWinner.combatantName);
 		
 		addButton(BBConfigManager.instance.stringForKey("roll continue"), "finalTap");
 		showPopup();
