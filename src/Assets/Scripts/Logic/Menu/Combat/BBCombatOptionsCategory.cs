@@ -7,9 +7,9 @@ public class BBCombatOptionsCategory : BBInventoryCategoryDisplay
 
 	public override void cropHeader()
 	{
-		float leftWidth = leftHand.transform.position.x - ((leftHand.pixelWidth * leftHand.scaleFactor) / 2);
-		float rightWidth = rightHand.transform.position.x - ((rightHand.pixelWidth * rightHand.scaleFactor) / 2);
-		float extraSize = leftWidth + optionsColumnWidth - rightWidth;
+		float leftHandLeft = leftHand.transform.position.x - ((leftHand.pixelWidth * leftHand.scaleFactor) / 2);
+		float rightHandLeft = rightHand.transform.position.x - ((rightHand.pixelWidth * rightHand.scaleFactor) / 2);
+		float extraSize = leftHandLeft + optionsColumnWidth - rightHandLeft;
 		
 		float percent = extraSize / (rightHand.pixelWidth * rightHand.scaleFactor);
 		rightHand.sprite.cropSprite(1,percent,1,1);
