@@ -37,7 +37,7 @@ public class BBCombatSheetController : MonoBehaviour
 	public BBSpriteController fitnessBonusSprite;
 	
 	// positions:
-	private Vector3 position1;
+	private Vector3 positionPlayer;
 	private Vector3 positionProxy;
 	
 	public BBCameraAnimator cameraAnimator;
@@ -49,7 +49,7 @@ public class BBCombatSheetController : MonoBehaviour
 	
 	void Start()
 	{
-		position1 = playerView.transform.position;
+		positionPlayer = playerView.transform.position;
 		positionProxy = proxyView.transform.position;
 		
 		noteMesh.text = BBConfigManager.instance.stringForKey("iPadCombatTopNote").ToUpper();
@@ -259,12 +259,12 @@ public class BBCombatSheetController : MonoBehaviour
 		proxyView.combatant = proxy;
 		
 		if (proxy!=null) {
-			proxyView.transform.position = position1;
+			proxyView.transform.position = positionPlayer;
 			playerView.transform.position = positionProxy;
 			moveWindowTo(proxy);
 		} else {
 			proxyView.transform.position = positionProxy;
-			playerView.transform.position = position1;
+			playerView.transform.position = positionPlayer;
 			moveWindowTo(player);
 		}
 		
