@@ -80,8 +80,8 @@ public class BBCombatRollController : BBGenericRollController
 	}
 	
 	public String configWithInsert(String configKey, String insertContent) {
-		String popupContent = BBConfigManager.instance.stringForKey(configKey);
-		return popupContent.Replace("<insert>", insertContent);
+		String configText = BBConfigManager.instance.stringForKey(configKey);
+		return configText.Replace("<insert>", insertContent);
 	}
 	
 	public override void reportValuesToSheet() {
@@ -449,11 +449,11 @@ public class BBCombatRollController : BBGenericRollController
 		
 		BBCombatSide cSide = round.currentSide;
 		
-		BBCombatant cDefender = cSide.attacker;
-		if ((cDefender==null)||(cDefender==player))
-			cDefender = enemy1;
+		BBCombatant cWinner = cSide.attacker;
+		if ((cWinner==null)||(cWinner==player))
+			cWinner = enemy1;
 		
-		popupContent = configWithInsert("combat lose", cDefender.combatantName);
+		popupContent = configWithInsert("combat lose", cWinner.combatantName);
 		
 		addButton(BBConfigManager.instance.stringForKey("roll continue"), "finalTap");
 		showPopup();
@@ -500,10 +500,8 @@ public class BBCombatRollController : BBGenericRollController
 	}
 	
 	public void resetCombat() {
-		BBCombatant cCombatant;
 		if (rollLink.record["noPlayer"]==null) {
-			cCombatant = new BBCombatant(gameController.character);
-			player = cCombatant;
+			player = new BBCombatant(gameController.character);
 			if (rollLink.record["attackID"]!=null) {
 				attackStatID = rollLink.record["attackID"] as string;
 				BBInventoryItem attackItem = gameController.character.inventoryItem(attackStatID);
@@ -516,13 +514,11 @@ public class BBCombatRollController : BBGenericRollController
 		ArrayList enemyStrings = rollLink.record["enemyID"] as ArrayList;
 		
 		Hashtable enemyObj = book.gameObjectWithID(enemyStrings[0] as string);
-		cCombatant = new BBCombatant(enemyObj);
-		enemy1 = cCombatant;
+		enemy1 = new BBCombatant(enemyObj);
 		
 		if (enemyStrings.Count > 1) {
 			enemyObj = book.gameObjectWithID(enemyStrings[1] as string);
-			cCombatant = new BBCombatant(enemyObj);
-			enemy2 = cCombatant;
+			enemy2 = new BBCombatant(enemyObj);
 		}
 		
 		// PROXIES
@@ -531,8 +527,7 @@ public class BBCombatRollController : BBGenericRollController
 			foreach(string proxyStringID in cProxies) {
 				BBInventoryItem pItem = gameController.character.inventoryItem(proxyStringID);
 				if ((pItem!=null)&&(pItem.quantity>0)) {
-					cCombatant = new BBCombatant(pItem);
-					proxy = cCombatant;
+					proxy = new BBCombatant(pItem);
 					proxyItem = pItem;
 					break;
 				}
