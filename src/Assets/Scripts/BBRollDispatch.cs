@@ -38,8 +38,8 @@ public class BBRollDispatch : MonoBehaviour
     {
         stopCombatMusic();
         string resultID = ((BBRollLink) storyLink).gameID;
-        string passItemID = resultID + rollInfo["outcome"];
-        BBInventoryItem item = new BBInventoryItem(passItemID, "roll", passItemID, 1, 0);
+        string outcomeItemID = resultID + rollInfo["outcome"];
+        BBInventoryItem item = new BBInventoryItem(outcomeItemID, "roll", outcomeItemID, 1, 0);
         gameController.character.pickupItem(item);
         pickupLinkItem(1);
         completeRoll();
@@ -85,8 +85,8 @@ public class BBRollDispatch : MonoBehaviour
     public void combatRollDidComplete(Hashtable rollInfo)
     {
         string resultID = ((BBRollLink) storyLink).gameID;
-        string passItemID = resultID + rollInfo["outcome"];
-        BBInventoryItem item = new BBInventoryItem(passItemID, "roll", passItemID, 1, 0);
+        string outcomeItemID = resultID + rollInfo["outcome"];
+        BBInventoryItem item = new BBInventoryItem(outcomeItemID, "roll", outcomeItemID, 1, 0);
         gameController.character.pickupItem(item);
         pickupLinkItem(1);
         completeRoll();
@@ -112,8 +112,8 @@ public class BBRollDispatch : MonoBehaviour
     public void ffCombatRollDidComplete(Hashtable rollInfo)
     {
         string resultID = ((BBRollLink) storyLink).gameID;
-        string passItemID = resultID + rollInfo["outcome"];
-        BBInventoryItem item = new BBInventoryItem(passItemID, "roll", passItemID, 1, 0);
+        string outcomeItemID = resultID + rollInfo["outcome"];
+        BBInventoryItem item = new BBInventoryItem(outcomeItemID, "roll", outcomeItemID, 1, 0);
         gameController.character.pickupItem(item);
         pickupLinkItem(1);
         completeRoll();
@@ -235,8 +235,8 @@ public class BBRollDispatch : MonoBehaviour
     public void skillRollDidComplete(Hashtable rollInfo)
     {
         string resultID = ((BBRollLink) storyLink).gameID;
-        string passItemID = resultID + rollInfo["outcome"];
-        BBInventoryItem item = new BBInventoryItem(passItemID, "roll", passItemID, 1, 0);
+        string outcomeItemID = resultID + rollInfo["outcome"];
+        BBInventoryItem item = new BBInventoryItem(outcomeItemID, "roll", outcomeItemID, 1, 0);
         gameController.character.pickupItem(item);
         pickupLinkItem(1);
         completeRoll();
