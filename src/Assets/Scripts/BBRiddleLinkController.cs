@@ -20,20 +20,20 @@ public class BBRiddleLinkController : BBGenericRollController
     void showGuess()
     {
         string okContent = BBConfigManager.instance.stringForKey("riddle guess");
-        string constQuestion = question;
+        string shownQuestion = question;
 
         string hintStr = BBConfigManager.instance.stringForKey("riddle hint");
         if (guessCount + 1 >= ((BBRiddleLink)rollLink).hintGuessCount)
         {
-            constQuestion = question + "\n" + hintStr + ((BBRiddleLink)rollLink).hint;
+            shownQuestion = question + "\n" + hintStr + ((BBRiddleLink)rollLink).hint;
         }
 
         if (guessCount + 1 >= ((BBRiddleLink)rollLink).hint2GuessCount)
         {
-            constQuestion = question + "\n" + hintStr + ((BBRiddleLink)rollLink).hint2;
+            shownQuestion = question + "\n" + hintStr + ((BBRiddleLink)rollLink).hint2;
         }
 
-        BBPopupController.instance.popupTextInput(constQuestion, okContent, "guessRiddle", gameObject);
+        BBPopupController.instance.popupTextInput(shownQuestion, okContent, "guessRiddle", gameObject);
     }
 
     void guessRiddle(string inputString)
