@@ -31,8 +31,8 @@ public class BBGenericRollController : MonoBehaviour
 		rollSheetController = controller;
 	}
 
-	public void setCompletionDelegate(GameObject cdo){
-		completionDelegate = cdo;
+	public void setCompletionDelegate(GameObject delegateObject){
+		completionDelegate = delegateObject;
 	}
 
 	public void setCompletionAction(string action){
@@ -99,8 +99,8 @@ public class BBGenericRollController : MonoBehaviour
 		ArrayList result = new ArrayList();
 		for (int i = 0; i < diceCount; i++) {
 			// This call is exclusive, so the 7 is rejected.
-			int check = Random.Range(1,7); 
-			result.Add(check);
+			int dieValue = Random.Range(1,7); 
+			result.Add(dieValue);
 		}
 		return result;
 	}
