@@ -100,16 +100,16 @@ public class BBDiceThrower : MonoBehaviour
 				}
 				
 				diceShadows[i].active = true;
-				float dVAL = 1f/dPos.y;
-				if (Mathf.Abs(dVAL) > 1f )
+				float shadowSize = 1f/dPos.y;
+				if (Mathf.Abs(shadowSize) > 1f )
 				{
-					dVAL = 1f;
+					shadowSize = 1f;
 				}
 				dPos.y = 0f;
 				diceShadows[i].transform.position = dPos + shadowOffsetVector;
 				Vector3 sVec = shadowStartingScale;
-				sVec.x = dVAL*2.5f;
-				sVec.y = dVAL*2.5f;
+				sVec.x = shadowSize*2.5f;
+				sVec.y = shadowSize*2.5f;
 				diceShadows[i].transform.localScale = sVec;
 			}
 		}
