@@ -26,8 +26,7 @@ public class BBTradeController : BBGenericRollController
 
         string type = dict["type"] as string;
         string name = dict["name"] as string;
-        BBInventoryItem item = new BBInventoryItem(gameID, type, name, quantity, 0);
-        return item;
+        return new BBInventoryItem(gameID, type, name, quantity, 0);
     }
 
     void setContent()
