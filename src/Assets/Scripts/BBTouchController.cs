@@ -244,7 +244,7 @@ public class BBTouchController : MonoBehaviour
 		if(mouseTouch.phase==TouchPhase.Began) {
 			if(Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand)) {
 				fakeIsDown=true;
-				Vector3 mPos=(Vector3)Input.mousePosition;
+				Vector3 mPos=Input.mousePosition;
 				mPos.x-=160;
 				fakeEvent=fakeMouse0Touch(touchID+1,mPos);
 			}
