@@ -62,7 +62,7 @@ public class BBZoomSimple : MonoBehaviour {
 
 
 	void periodicScaleCheck() {
-		float testScale = 1.5f;
+		float testScale = transitionScale;
 		int testTileSet = maxTilesetNumber;
 		int destinationSet = -1;//keeping this -1 until we find something valid!!
 		float currentScale = gameObject.transform.localScale.x;
