@@ -158,14 +158,14 @@ public class BBSpriteHandler : MonoBehaviour {
 			
 			int j = 0;
 		 	foreach (BBSpriteDepth bbd in depthList) {
-		 			int vertStart = bbd.spriteID  * BBSpriteDefines.QUAD_NUM_TRIS;
+		 			int triStart = bbd.spriteID  * BBSpriteDefines.QUAD_NUM_TRIS;
 	        		
-	        		sortedTriIndices[j+0] = triIndices[vertStart+0];
-					sortedTriIndices[j+1] = triIndices[vertStart+1];
-					sortedTriIndices[j+2] = triIndices[vertStart+2];
-					sortedTriIndices[j+3] = triIndices[vertStart+3];
-					sortedTriIndices[j+4] = triIndices[vertStart+4];
-					sortedTriIndices[j+5] = triIndices[vertStart+5];
+	        		sortedTriIndices[j+0] = triIndices[triStart+0];
+					sortedTriIndices[j+1] = triIndices[triStart+1];
+					sortedTriIndices[j+2] = triIndices[triStart+2];
+					sortedTriIndices[j+3] = triIndices[triStart+3];
+					sortedTriIndices[j+4] = triIndices[triStart+4];
+					sortedTriIndices[j+5] = triIndices[triStart+5];
 					
 					j+= BBSpriteDefines.QUAD_NUM_TRIS;
             }

@@ -27,21 +27,21 @@ public class BBSprite {
     public BBSprite(string rawData, bool flopVertexOrder) {
         flopVerts = flopVertexOrder;
         unparsedData = rawData;
-        string[] lines = rawData.Split(","[0]);
-        if (lines.Length == 0) return;
+        string[] pairs = rawData.Split(","[0]);
+        if (pairs.Length == 0) return;
         float atlasHeight = 0, atlasWidth = 0;
-        for (int i = 0; i < lines.Length; ++i) {
-            string[] line = lines[i].Split("="[0]);
+        for (int i = 0; i < pairs.Length; ++i) {
+            string[] pair = pairs[i].Split("="[0]);
 
-            if (line[0] == "name") textureKey = line[1];
-            if (line[0] == "atlasWidth") atlasWidth = float.Parse(line[1]);
-            if (line[0] == "atlasHeight") atlasHeight = float.Parse(line[1]);
-            if (line[0] == "width") width = float.Parse(line[1]);
-            if (line[0] == "height") height = float.Parse(line[1]);
-            if (line[0] == "xLocation") xLoc = float.Parse(line[1]);
-            if (line[0] == "yLocation") yLoc = float.Parse(line[1]);
-            if (line[0] == "xOffset") cellOffset.x = float.Parse(line[1]);
-            if (line[0] == "yOffset") cellOffset.y = float.Parse(line[1]);
+            if (pair[0] == "name") textureKey = pair[1];
+            if (pair[0] == "atlasWidth") atlasWidth = float.Parse(pair[1]);
+            if (pair[0] == "atlasHeight") atlasHeight = float.Parse(pair[1]);
+            if (pair[0] == "width") width = float.Parse(pair[1]);
+            if (pair[0] == "height") height = float.Parse(pair[1]);
+            if (pair[0] == "xLocation") xLoc = float.Parse(pair[1]);
+            if (pair[0] == "yLocation") yLoc = float.Parse(pair[1]);
+            if (pair[0] == "xOffset") cellOffset.x = float.Parse(pair[1]);
+            if (pair[0] == "yOffset") cellOffset.y = float.Parse(pair[1]);
         }
 
         cellOffset.x *= -1;
