@@ -8,8 +8,8 @@ public class BBLayoutLine
 	public float height;
 	public int spaceWidth = 2;
 	public int inlineYOffset;
-	public Vector3 drawPoint = default(Vector3);
-	private Vector3 insertionPoint = default(Vector3);
+	public Vector3 drawPoint;
+	private Vector3 insertionPoint;
 	public float totalWordWidth;
 	public bool linebreak;
 	public BBTextAlignment textAlignment = BBTextAlignment.JUSTIFY;
@@ -31,15 +31,15 @@ public class BBLayoutLine
 		{
 			return false;
 		}
-		float num = word.wordWidth();
-		if (num + insertionPoint.x > maxX)
+		float wordWidth = word.wordWidth();
+		if (wordWidth + insertionPoint.x > maxX)
 		{
 			return false;
 		}
 		word.gameObject.transform.position = insertionPoint;
 		words.Add(word);
-		totalWordWidth += num;
-		insertionPoint.x += num + (float)spaceWidth;
+		totalWordWidth += wordWidth;
+		insertionPoint.x += wordWidth + spaceWidth;
 		return true;
 	}
 
@@ -62,13 +62,13 @@ public class BBLayoutLine
 
 	public void layoutCenterAlign()
 	{
-		float num = maxX - insertionPoint.x;
-		num -= (float)spaceWidth;
-		num /= 2f;
+		float shift = maxX - insertionPoint.x;
+		shift -= spaceWidth;
+		shift /= 2f;
 		foreach (MonoBehaviour word in words)
 		{
 			Vector3 position = word.gameObject.transform.position;
-			position.x += num;
+			position.x += shift;
 			word.gameObject.transform.position = position;
 		}
 	}
@@ -79,24 +79,23 @@ public class BBLayoutLine
 		{
 			return;
 		}
-		float num = width - totalWordWidth;
-		num /= (float)(words.Count - 1);
+		float gap = width - totalWordWidth;
+		gap /= words.Count - 1;
 		Vector3 drawPoint = this.drawPoint;
 		foreach (MonoBehaviour word in words)
 		{
 			if (word.GetType() == typeof(BBLayoutWord))
 			{
 				word.gameObject.transform.position = drawPoint;
-				float num2 = drawPoint.x;
 				Vector3 size = word.gameObject.renderer.bounds.size;
-				drawPoint.x = num2 + (size.x + num);
+				drawPoint.x += size.x + gap;
 			}
 			else if (word.GetType() == typeof(BBSpriteController))
 			{
 				BBSpriteController sprite = word as BBSpriteController;
-				float num3 = (float)sprite.pixelWidth * sprite.scaleFactor;
+				float spriteWidth = sprite.pixelWidth * sprite.scaleFactor;
 				word.gameObject.transform.position = drawPoint + imageOffset(sprite);
-				drawPoint.x += num3 + num;
+				drawPoint.x += spriteWidth + gap;
 				sprite.updateMe();
 			}
 		}
@@ -112,12 +111,12 @@ public class BBLayoutLine
 
 	public Vector3 imageOffset(BBSpriteController subview)
 	{
-		float num = (float)subview.pixelWidth * subview.scaleFactor;
-		float num2 = (float)subview.pixelHeight * subview.scaleFactor;
-		Vector3 zero = Vector3.zero;
-		zero.x += num / 2f;
-		zero.y -= num2 / 2f - 7f;
-		return zero;
+		float subviewWidth = subview.pixelWidth * subview.scaleFactor;
+		float subviewHeight = subview.pixelHeight * subview.scaleFactor;
+		Vector3 offset = Vector3.zero;
+		offset.x += subviewWidth / 2f;
+		offset.y -= subviewHeight / 2f - 7f;
+		return offset;
 	}
 
 	public bool addButtonView(BBSpriteController subview, BBLayoutWord word)
@@ -126,9 +125,9 @@ public class BBLayoutLine
 		{
 			return false;
 		}
-		float num = (float)subview.pixelWidth * subview.scaleFactor;
-		float num2 = word.wordWidth();
-		if (num + num2 + insertionPoint.x > maxX)
+		float subviewWidth = subview.pixelWidth * subview.scaleFactor;
+		float wordWidth = word.wordWidth();
+		if (subviewWidth + wordWidth + insertionPoint.x > maxX)
 		{
 			return false;
 		}
@@ -137,8 +136,8 @@ public class BBLayoutLine
 		subview.gameObject.transform.position = insertionPoint + imageOffset(subview);
 		subview.updateMe();
 		words.Add(subview);
-		totalWordWidth += num;
-		insertionPoint.x += num + (float)spaceWidth;
+		totalWordWidth += subviewWidth;
+		insertionPoint.x += subviewWidth + spaceWidth;
 		return true;
 	}
 }
