@@ -37,32 +37,32 @@ public class BBPageMarkerController : MonoBehaviour
 		}
 		
 		Vector3 newMarkerPosition = Vector3.zero;
-		float center = markerSpacing;
-		if(center*pageCount > BBGameScreen.Width())
+		float spacing = markerSpacing;
+		if(spacing*pageCount > BBGameScreen.Width())
 		{
-			center = (BBGameScreen.Width()-10f)/(pageCount-1);
-			print("space "+center+" "+(center*pageCount)+" "+BBGameScreen.Width());
+			spacing = (BBGameScreen.Width()-10f)/(pageCount-1);
+			print("space "+spacing+" "+(spacing*pageCount)+" "+BBGameScreen.Width());
 		}
-		newMarkerPosition.x -= center*((pageCount-1)/2f);
+		newMarkerPosition.x -= spacing*((pageCount-1)/2f);
 		for(int i = 0; i < pageCount; i++)
 		{
-			((BBPageMarker)markers[i]).gameObject.active = true;
-			((BBPageMarker)markers[i]).gameObject.transform.localPosition = newMarkerPosition;
-			newMarkerPosition.x += center;
+			markers[i].gameObject.active = true;
+			markers[i].gameObject.transform.localPosition = newMarkerPosition;
+			newMarkerPosition.x += spacing;
 			
 			if(i == markerIndex - 1)
 			{
-				((BBPageMarker)markers[i]).setIsMarker(true);
+				markers[i].setIsMarker(true);
 			}
 			else
 			{
-				((BBPageMarker)markers[i]).setIsMarker(false);
+				markers[i].setIsMarker(false);
 			}
 		}
 		
 		for(int i = pageCount; i < markers.Count; i++)
 		{
-			((BBPageMarker)markers[i]).gameObject.active = false;
+			markers[i].gameObject.active = false;
 		}
 	}
 	
