@@ -104,14 +104,14 @@ public class BBInventorySheet : MonoBehaviour {
     
     public BBInventoryCategoryDisplay newScriptFromPrefab(GameObject prefab)
     {
-        GameObject scrollerObject = (GameObject)Object.Instantiate(prefab);
-        scrollerObject.transform.parent = this.transform;
-        scrollerObject.transform.localPosition = Vector3.zero;
-        scrollerObject.SendMessage("updateMe", SendMessageOptions.DontRequireReceiver);
-        BBInventoryCategoryDisplay script = scrollerObject.GetComponent(typeof(BBInventoryCategoryDisplay)) as BBInventoryCategoryDisplay;
-        script.displayPrefab = itemDisplayPrefab;
-        script.notePrefab = noteDisplayPrefab;
-        return script;
+        GameObject categoryObject = (GameObject)Object.Instantiate(prefab);
+        categoryObject.transform.parent = this.transform;
+        categoryObject.transform.localPosition = Vector3.zero;
+        categoryObject.SendMessage("updateMe", SendMessageOptions.DontRequireReceiver);
+        BBInventoryCategoryDisplay category = categoryObject.GetComponent(typeof(BBInventoryCategoryDisplay)) as BBInventoryCategoryDisplay;
+        category.displayPrefab = itemDisplayPrefab;
+        category.notePrefab = noteDisplayPrefab;
+        return category;
     }
     
     public void slideIn () {
@@ -129,9 +129,9 @@ public class BBInventorySheet : MonoBehaviour {
             x = (cameraWidth - addonWidth) / -2; //add in base along left edge
         }
         
-        Vector3 temp = cameraAnimator.endPosition;
-        temp.x = x;   
-        cameraAnimator.endPosition = temp;
+        Vector3 endPosition = cameraAnimator.endPosition;
+        endPosition.x = x;   
+        cameraAnimator.endPosition = endPosition;
         
         cameraAnimator.gotoEnd(gameObject, "cameraDidFinishAnimatingIn");
     }
@@ -161,8 +161,8 @@ public class BBInventorySheet : MonoBehaviour {
     }
 	
     private void extendBase() {
-        GameObject component = (GameObject)Object.Instantiate(this.rollBaseAddonPrefab);
-        component.transform.parent = this.transform;        
+        GameObject newAddon = (GameObject)Object.Instantiate(this.rollBaseAddonPrefab);
+        newAddon.transform.parent = this.transform;        
         Vector3 position = Vector3.zero;
         position.z = 350;
         if (addonList.Count == 0)
@@ -172,13 +172,13 @@ public class BBInventorySheet : MonoBehaviour {
         }
         else
         {
-            GameObject addon = (GameObject)addonList[addonList.Count - 1];
+            GameObject addon = addonList[addonList.Count - 1];
             position = addon.transform.localPosition;
             position.y -= addonHeight;
         }
-        component.transform.localPosition = position;
-        component.SendMessage("updateMe");
-        addonList.Add(component);
+        newAddon.transform.localPosition = position;
+        newAddon.SendMessage("updateMe");
+        addonList.Add(newAddon);
     }
     
     public void sheetDidScroll() {
@@ -192,10 +192,10 @@ public class BBInventorySheet : MonoBehaviour {
     
     private void autoExtendBase() {
         float maxY = inventoryCamera.transform.position.y - addonCameraEdgeOffset;
-        GameObject lastAddon = (GameObject)addonList[addonList.Count - 1];
+        GameObject lastAddon = addonList[addonList.Count - 1];
         while (lastAddon.transform.position.y > maxY) {
             extendBase();
-            lastAddon = (GameObject)addonList[addonList.Count - 1];
+            lastAddon = addonList[addonList.Count - 1];
         }
     }
     
@@ -273,7 +273,7 @@ public class BBInventorySheet : MonoBehaviour {
         }
         else
         {
-            newStatDisplay = (GameObject)statDisplays[statIndex];
+            newStatDisplay = statDisplays[statIndex];
         }
         newStatDisplay.SendMessage("setStat", item);
         statIndex++;
