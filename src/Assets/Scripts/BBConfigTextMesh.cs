@@ -21,7 +21,7 @@ public class BBConfigTextMesh : MonoBehaviour
 			localScale.z -= 0.5f;
 			base.transform.localScale = localScale;
 		}
-		if ((Object)BBNotificationServer.instance!=(Object)null)
+		if (BBNotificationServer.instance != null)
 		{
 			BBNotificationServer.instance.addObserver(gameObject, "BBConfigDidUpdate");
 		}

@@ -34,7 +34,7 @@ public class BBInlineImage : MonoBehaviour
 	{
 		setSize();
 		Texture mainTexture = Resources.Load(resourceDirectory + imageName) as Texture;
-		if ((Object)mainTexture == (Object)null)
+		if (mainTexture == null)
 		{
 			mainTexture = (Resources.Load(placeholderName) as Texture);
 			StartCoroutine("loadAlternateImage");
