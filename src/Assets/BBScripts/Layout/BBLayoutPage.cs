@@ -75,12 +75,12 @@ public class BBLayoutPage : MonoBehaviour {
 		
 		lineHeightAddition = 5;
 		
-		fontSize =  PlayerPrefs.GetFloat("BBFontSize",10.0f);;
+		fontSize =  PlayerPrefs.GetFloat("BBFontSize",10.0f);
 		
 	}
 	
 	public void BBUpdateFont() {
-		fontSize =  PlayerPrefs.GetFloat("BBFontSize",10.0f);;
+		fontSize =  PlayerPrefs.GetFloat("BBFontSize",10.0f);
 	}
 	
 	

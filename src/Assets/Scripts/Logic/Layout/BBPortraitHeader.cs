@@ -7,11 +7,6 @@ public class BBPortraitHeader : MonoBehaviour
 	
 	public float invokeDelay = 0.17f;
 	
-	public BBPortraitHeader()
-	{
-		
-	}
-	
 	void Start()
 	{
 		if(BBGameScreen.Height() < BBGameScreen.Width())
