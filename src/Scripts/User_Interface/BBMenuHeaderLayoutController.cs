@@ -53,11 +53,11 @@ public virtual void layoutSubviews()
 
 public virtual void cropHeader()
 {
-	float leftHandleft = leftHand.transform.position.x - (leftHand.pixelWidth * leftHand.scaleFactor)/2;
-	float rightHandleft = rightHand.transform.position.x - (rightHand.pixelWidth * rightHand.scaleFactor)/2;
+	float leftHandLeft = leftHand.transform.position.x - (leftHand.pixelWidth * leftHand.scaleFactor)/2;
+	float rightHandLeft = rightHand.transform.position.x - (rightHand.pixelWidth * rightHand.scaleFactor)/2;
 	float columnWidth = BBConfigManager.instance.floatForKey("unitySettingsColumnWidth");
 	
-	float rightCropWidth = (leftHandleft + columnWidth) - rightHandleft;
+	float rightCropWidth = (leftHandLeft + columnWidth) - rightHandLeft;
 	rightCropWidth = rightCropWidth / (rightHand.pixelWidth * rightHand.scaleFactor);
 	
 	rightHand.sprite.cropSprite(1.0f,rightCropWidth,1.0f,1.0f);

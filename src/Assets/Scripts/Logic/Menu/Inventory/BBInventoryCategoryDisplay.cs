@@ -131,10 +131,10 @@ public class BBInventoryCategoryDisplay : BBMenuHeaderLayoutController
 	
 	public override void cropHeader()
 	{
-		float leftWidth = leftHand.transform.position.x - ((leftHand.pixelWidth * leftHand.scaleFactor) / 2);
-		float rightWidth = rightHand.transform.position.x - ((rightHand.pixelWidth * rightHand.scaleFactor) / 2);
+		float leftHandLeft = leftHand.transform.position.x - ((leftHand.pixelWidth * leftHand.scaleFactor) / 2);
+		float rightHandLeft = rightHand.transform.position.x - ((rightHand.pixelWidth * rightHand.scaleFactor) / 2);
 		float columnWidth = BBConfigManager.instance.floatForKey("unityInventoryColumnWidth");
-		float extraSize = leftWidth + columnWidth - rightWidth;
+		float extraSize = leftHandLeft + columnWidth - rightHandLeft;
 		
 		float percent = extraSize / (rightHand.pixelWidth * rightHand.scaleFactor);
 		rightHand.sprite.cropSprite(1,percent,1,1);
