@@ -36,8 +36,8 @@ public class BBLayoutLinkManager : MonoBehaviour {
 	string  rollOffKey;
 	
 	string keyWithConfig(string config) {
-		string fullArrowKey = BBConfigManager.instance.stringForKey(config);
-		string[] parts = fullArrowKey.Split(new char[] {'.'});
+		string imageFile = BBConfigManager.instance.stringForKey(config);
+		string[] parts = imageFile.Split(new char[] {'.'});
 		return parts[0];
 	}
 	

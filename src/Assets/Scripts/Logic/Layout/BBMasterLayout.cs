@@ -71,8 +71,8 @@ public class BBMasterLayout : MonoBehaviour
 		
 		if(PlayerPrefs.GetFloat("BBFontSize",0) == 0)
 		{
-			float customFont = BBConfigManager.instance.floatForKey("unityDefaultFontScale");
-			PlayerPrefs.SetFloat("BBFontSize",customFont);
+			float defaultFontScale = BBConfigManager.instance.floatForKey("unityDefaultFontScale");
+			PlayerPrefs.SetFloat("BBFontSize",defaultFontScale);
 		}
 		
 		BBUpdateFont();
