@@ -40,14 +40,14 @@ public class BBSpacerController : MonoBehaviour {
 		
 		GameObject spacer = nextSpacer();
 		spacer.active = true;
-		spacer.renderer.material.mainTexture = randomTexture();		
+		spacer.renderer.material.mainTexture = nextTexture();		
 		spacer.transform.position = position;
 		
 	}
 	
 	
 	
-	public Texture2D randomTexture(){
+	public Texture2D nextTexture(){
 		textureIndex++;
 		if(textureIndex >= spacerTextures.Length){
 			textureIndex = 0;
