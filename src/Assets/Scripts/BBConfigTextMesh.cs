@@ -12,14 +12,14 @@ public class BBConfigTextMesh : MonoBehaviour
 	{
 		theMesh = (TextMesh)GetComponent(typeof(TextMesh));
 		theMesh.text = BBConfigManager.instance.stringForKey(configKey);
-		base.renderer.material.color = textColor;
-		Vector3 localScale = base.transform.localScale;
-		while (base.renderer.bounds.size.x > maxWidth && localScale.x > 0.5f)
+		renderer.material.color = textColor;
+		Vector3 localScale = transform.localScale;
+		while (renderer.bounds.size.x > maxWidth && localScale.x > 0.5f)
 		{
 			localScale.x -= 0.5f;
 			localScale.y -= 0.5f;
 			localScale.z -= 0.5f;
-			base.transform.localScale = localScale;
+			transform.localScale = localScale;
 		}
 		if (BBNotificationServer.instance != null)
 		{

@@ -39,8 +39,8 @@ public class BBInlineImage : MonoBehaviour
 			mainTexture = (Resources.Load(placeholderName) as Texture);
 			StartCoroutine("loadAlternateImage");
 		}
-		base.transform.localScale = new Vector3(finalWidth, finalHeight, 1f);
-		base.renderer.material.mainTexture = mainTexture;
+		transform.localScale = new Vector3(finalWidth, finalHeight, 1f);
+		renderer.material.mainTexture = mainTexture;
 	}
 
 	private IEnumerator loadAlternateImage()
@@ -62,7 +62,7 @@ public class BBInlineImage : MonoBehaviour
 		url = "file://" + url;
 		WWW www = new WWW(url);
 		yield return www;
-		base.renderer.material.mainTexture = www.texture;
+		renderer.material.mainTexture = www.texture;
 	}
 
 	private void setSize()
