@@ -17,18 +17,18 @@ public class BBSavedGame {
 	}
 	
 	public static void saveGame(BBCharacter aCharacter, string saveGameName) {
-		BBSavedGame aGameObject = new BBSavedGame(saveGameName);
-		aGameObject.character = aCharacter;
-		aGameObject.cacheCharacterToDisk();
+		BBSavedGame savedGame = new BBSavedGame(saveGameName);
+		savedGame.character = aCharacter;
+		savedGame.cacheCharacterToDisk();
 	}
 	
 	public void cacheCharacterToDisk() {
 		if (character == null) {
 			return;
 		}
-		Hashtable aCharacter = character.archiveRepresentation();
+		Hashtable archive = character.archiveRepresentation();
 		string path = filepath();
-		string jsonString = BBJSONParser.JsonEncode(aCharacter);
+		string jsonString = BBJSONParser.JsonEncode(archive);
 		BBSystemHelper.saveStringToFile(jsonString, path);
 		character = null;
 
@@ -56,8 +56,7 @@ public class BBSavedGame {
 		}
 
 		Hashtable archivedCharacter = (Hashtable) BBJSONParser.JsonDecode(rawString);
-		BBCharacter characterObject = new BBCharacter(archivedCharacter);
-		character = characterObject;
+		character = new BBCharacter(archivedCharacter);
 
 		return character;
 
