@@ -199,9 +199,7 @@ public class BBBook {
 	public BBSection loadSectionFromDiskWithID(int sectionID) {
 		ArrayList tokens = loadSectionTokens(bookName, sectionID);
 		
-		BBSection s = new BBSection(sectionID, tokens, sectionMap);
-		
-		return s;	
+		return new BBSection(sectionID, tokens, sectionMap);
 	}
 	
 	public ArrayList loadSectionTokens(string bookPrefix, int sectionID) {

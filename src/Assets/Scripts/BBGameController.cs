@@ -102,8 +102,7 @@ public class BBGameController : MonoBehaviour {
 	
 	public void loadSavedGame(string theName)
 	{
-		BBCharacter myCharacter = saveGameController.loadSavedCharacter(theName);
-		character = myCharacter;
+		character = saveGameController.loadSavedCharacter(theName);
 		loadCurrentCharacterSection();
 	}
 	

@@ -96,8 +96,7 @@ public class BBSaveGamesController {
 	
 	public BBCharacter brandNewCharacter() {
 		clearSaves();
-		BBCharacter characterObject = new BBCharacter();
-		return characterObject;
+		return new BBCharacter();
 	}
 	
 	public BBCharacter loadSavedCharacter(string saveName) {
