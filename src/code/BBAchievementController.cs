@@ -61,15 +61,15 @@ public class BBAchievementController : MonoBehaviour
             theBook = new BBBook(bookPrefix);
         }
 
-        ArrayList itemAchievementDict = theBook.gameObjectsOfType("achievement");
-        foreach (Hashtable record in itemAchievementDict)
+        ArrayList itemAchievementRecords = theBook.gameObjectsOfType("achievement");
+        foreach (Hashtable record in itemAchievementRecords)
         {
             BBAchievement newAchievement = new BBAchievement(record);
             itemAchievements.Add(newAchievement);
         }
         
-        ArrayList imageAchievementDict = theBook.gameObjectsOfType("imageAchievement");
-        foreach (Hashtable record in imageAchievementDict)
+        ArrayList imageAchievementRecords = theBook.gameObjectsOfType("imageAchievement");
+        foreach (Hashtable record in imageAchievementRecords)
         {
             BBAchievement newAchievement = new BBAchievement(record);
             imageAchievements.Add(newAchievement);
@@ -102,9 +102,9 @@ public class BBAchievementController : MonoBehaviour
             return;
         }
 
-        ArrayList dictionary = (ArrayList)BBJSONParser.JsonDecode(json);
+        ArrayList collectedIDs = (ArrayList)BBJSONParser.JsonDecode(json);
         
-        allItemsCollected.AddItemsFromArrayList(dictionary);
+        allItemsCollected.AddItemsFromArrayList(collectedIDs);
 
     }
 
