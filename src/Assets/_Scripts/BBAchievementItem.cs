@@ -57,9 +57,9 @@ public class BBAchievementItem : MonoBehaviour
 	
 	public float itemHeight()
 	{
-		float a = title.renderer.bounds.max.y;
-		float d = description.renderer.bounds.min.y;
-		return a-d;
+		float top = title.renderer.bounds.max.y;
+		float bottom = description.renderer.bounds.min.y;
+		return top-bottom;
 	}
 	
 }
