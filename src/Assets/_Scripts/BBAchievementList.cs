@@ -12,7 +12,7 @@ public class BBAchievementList : BBMenuButton
 		Vector3 pos = Vector3.zero;
 		pos.y -= 50f;
 		buttonHeight = 0f;
-		List<GameObject> moreUpdate = new List<GameObject>();
+		List<GameObject> placedItems = new List<GameObject>();
 		foreach(BBAchievement achievement in achievements)
 		{
 			GameObject menuOption = Instantiate(achievementItemPrefab) as GameObject;
@@ -20,7 +20,7 @@ public class BBAchievementList : BBMenuButton
 			
 			menuOption.transform.localPosition = pos;
 			
-			moreUpdate.Add(menuOption);
+			placedItems.Add(menuOption);
 			
 			BBAchievementItem item = (BBAchievementItem)menuOption.GetComponent(typeof(BBAchievementItem));
 			item.setAchievement(achievement);
@@ -32,7 +32,7 @@ public class BBAchievementList : BBMenuButton
 			buttonHeight += height;
 			pos.y -= height;
 		}
-		foreach(GameObject button in moreUpdate)
+		foreach(GameObject button in placedItems)
 		{
 			Vector3 vec = button.transform.position;
 			vec.y += buttonHeight/2f;

@@ -15,7 +15,7 @@ public class BBArtGalleryList : BBMenuButton
 		
 		string coverImageKey = BBConfigManager.instance.stringForKey("coverImageAchievement");
 		
-		List<GameObject> moreUpdate = new List<GameObject>();
+		List<GameObject> placedItems = new List<GameObject>();
 		
 		foreach(BBAchievement achievement in achievements)
 		{
@@ -28,7 +28,7 @@ public class BBArtGalleryList : BBMenuButton
 			
 			menuOption.transform.localPosition = pos;
 			
-			moreUpdate.Add(menuOption);
+			placedItems.Add(menuOption);
 			
 			BBGalleryItem item = (BBGalleryItem)menuOption.GetComponent(typeof(BBGalleryItem));
 			item.setAchievement(achievement);
@@ -52,7 +52,7 @@ public class BBArtGalleryList : BBMenuButton
 			
 			menuOption.transform.localPosition = pos;
 			
-			moreUpdate.Add(menuOption);
+			placedItems.Add(menuOption);
 			
 			BBGalleryItem item = (BBGalleryItem)menuOption.GetComponent(typeof(BBGalleryItem));
 			item.setAchievement(achievement);
@@ -65,7 +65,7 @@ public class BBArtGalleryList : BBMenuButton
 			pos.y -= height;
 		}
 		
-		foreach(GameObject button in moreUpdate)
+		foreach(GameObject button in placedItems)
 		{
 			Vector3 vec = button.transform.position;
 			vec.y += buttonHeight/2f;
