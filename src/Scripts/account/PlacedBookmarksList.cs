@@ -25,15 +25,15 @@ public virtual void layoutSubviews()
 	pos.y += buttonHeight*.5f - listItemHeight/2;
 	int i=1;
 
-   foreach (string stringValue in items)
+   foreach (string saveName in items)
    {
       GameObject button = (GameObject)Instantiate(listItemButtonPrefab);
       button.transform.parent = this.transform;
       button.transform.localPosition = pos;
       button.SendMessage("setButtonDelegate", this.gameObject, SendMessageOptions.DontRequireReceiver);
       button.SendMessage("setButtonAction", "buttonWasPressed", SendMessageOptions.DontRequireReceiver);
-		button.SendMessage("setButtonLabel", i + ". " + stringValue, SendMessageOptions.DontRequireReceiver);
-      button.SendMessage("setButtonKey", stringValue, SendMessageOptions.DontRequireReceiver);
+		button.SendMessage("setButtonLabel", i + ". " + saveName, SendMessageOptions.DontRequireReceiver);
+      button.SendMessage("setButtonKey", saveName, SendMessageOptions.DontRequireReceiver);
       pos.y -= listItemHeight;
 		i++;
    }
