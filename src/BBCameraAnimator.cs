@@ -19,7 +19,7 @@ public class BBCameraAnimator : MonoBehaviour
 	
 	void Start () 
 	{
-		if (BBGameScreen.Height () > BBGameScreen.Width ()) {
+		if (Screen.height > Screen.width) {
 			endPosition = endPositionPortrait;
 			endRotation = endRotationPortrait;
 		} else {

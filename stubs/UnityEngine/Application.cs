@@ -25,6 +25,10 @@ namespace UnityEngine
 		internal static int w = 768, h = 1024;
 		public static int width { get { return w; } }
 		public static int height { get { return h; } }
+		static bool full;
+		public static bool fullScreen { get { return full; } set { full = value; } }
+		// there is no display mode to switch: the size and the flag are only recorded
+		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { w = width; h = height; full = fullscreen; }
 	}
 
 	public static class Time

@@ -80,9 +80,9 @@ public class BBInlineImage : MonoBehaviour
 		}
 		finalWidth *= scale;
 		finalHeight *= scale;
-		if (!fitVertically && finalWidth > BBGameScreen.Width())
+		if (!fitVertically && finalWidth > Screen.width)
 		{
-			scale = BBGameScreen.Width() / finalWidth;
+			scale = Screen.width / finalWidth;
 			finalWidth *= scale;
 			finalHeight *= scale;
 		}

@@ -11,7 +11,7 @@ public class BBInventoryCreator : MonoBehaviour {
 	
 	void BBShowInventory()
 	{
-		if(BBGameScreen.Height() < BBGameScreen.Width())
+		if(Screen.height < Screen.width)
 		{
 			Instantiate(landscapePrefab);
 		}

@@ -16,8 +16,8 @@ public class BBLoadExternalURLAction : MonoBehaviour {
 		}
 		
 		
-		if(BBGameScreen.isFullscreen()){
-		   	BBGameScreen.SetResolution(1024, 768, false , 0);
+		if(Screen.fullScreen){
+		   	Screen.SetResolution(1024, 768, false , 0);
 			Invoke("delayOpen" , 0.5f );
 		}else{
 			Application.OpenURL(url);

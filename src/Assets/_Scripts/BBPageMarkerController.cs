@@ -38,10 +38,10 @@ public class BBPageMarkerController : MonoBehaviour
 		
 		Vector3 newMarkerPosition = Vector3.zero;
 		float center = markerSpacing;
-		if(center*pageCount > BBGameScreen.Width())
+		if(center*pageCount > Screen.width)
 		{
-			center = (BBGameScreen.Width()-10f)/(pageCount-1);
-			print("space "+center+" "+(center*pageCount)+" "+BBGameScreen.Width());
+			center = (Screen.width-10f)/(pageCount-1);
+			print("space "+center+" "+(center*pageCount)+" "+Screen.width);
 		}
 		newMarkerPosition.x -= center*((pageCount-1)/2f);
 		for(int i = 0; i < pageCount; i++)

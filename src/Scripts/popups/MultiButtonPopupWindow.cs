@@ -80,7 +80,7 @@ public void popup()
 	camPos.y = this.transform.position.y;
 	popupCamera.transform.localPosition = camPos;
 	
-	if ((offsetForPortrait && BBGameScreen.Width() < BBGameScreen.Height()) || alwaysOffset)
+	if ((offsetForPortrait && Screen.width < Screen.height) || alwaysOffset)
 	{
 		camPos = popupCamera.transform.position;
 		Vector3 portraitOffset = BBConfigManager.instance.vector3ForKey("unityPopupPortraitOffset");

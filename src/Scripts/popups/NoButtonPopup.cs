@@ -24,7 +24,7 @@ public virtual void popupWithContent(string content)
 	camPos.y = this.transform.position.y;
 	popupCamera.transform.localPosition = camPos;
 	
-	if ((offsetForPortrait && BBGameScreen.Width() < BBGameScreen.Height()) || alwaysOffset)
+	if ((offsetForPortrait && Screen.width < Screen.height) || alwaysOffset)
 	{
 		Vector3 portraitOffset = BBConfigManager.instance.vector3ForKey("unityPopupPortraitOffset");
 		camPos += portraitOffset;

@@ -65,7 +65,7 @@ public virtual void popupWithContent(string content, string buttonLabel)
 	camPos.y = this.transform.position.y;
 	popupCamera.transform.localPosition = camPos;
 
-	if (alwaysOffset || (offsetForPortrait && BBGameScreen.Width() < BBGameScreen.Height()))
+	if (alwaysOffset || (offsetForPortrait && Screen.width < Screen.height))
 	{
 		Vector3 portraitOffset = BBConfigManager.instance.vector3ForKey("unityPopupPortraitOffset");
 		camPos += portraitOffset;

@@ -35,7 +35,7 @@ public class BBZoomSimple : MonoBehaviour {
 
 		placeHolderTile.active = false;//don't forget to disable it!
 
-		if (BBGameScreen.Width() > BBGameScreen.Height()) {
+		if (Screen.width > Screen.height) {
 			transform.localScale = new Vector3(startScaleLandscape, startScaleLandscape, 1);
 		} else {
 			transform.localScale = new Vector3(startScalePortrait, startScalePortrait, 1);

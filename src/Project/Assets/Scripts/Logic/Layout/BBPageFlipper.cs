@@ -24,19 +24,19 @@ public class BBPageFlipper : MonoBehaviour
 		// Find the pixel width of the camera
 		float size = Camera.mainCamera.orthographicSize;
 		
-		float height = BBGameScreen.Height();
+		float height = Screen.height;
 		height = height / 2.0f;
 		
 		// Cameras are centered around zero
 		float ratio = size / height;
-		float width = BBGameScreen.Width();
+		float width = Screen.width;
 		width = width * ratio;
 		fullPageWidth=width;
 		flipAnimator.pageWidth=width;
 		
 		float scale = 1024/width;
 		
-		if(BBGameScreen.Height() < BBGameScreen.Width())
+		if(Screen.height < Screen.width)
 		{
 			overlayCamera.orthographicSize=384*scale;
 			renderCamera.orthographicSize=512/scale;

@@ -14,7 +14,7 @@ public class BBPortraitHeader : MonoBehaviour
 	
 	void Start()
 	{
-		if(BBGameScreen.Height() < BBGameScreen.Width())
+		if(Screen.height < Screen.width)
 		{
 			Destroy(gameObject);
 			return ;

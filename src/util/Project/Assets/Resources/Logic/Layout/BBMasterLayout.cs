@@ -39,7 +39,7 @@ public class BBMasterLayout : MonoBehaviour
 	
 	void Awake()
 	{
-		if(BBGameScreen.Height() < BBGameScreen.Width())
+		if(Screen.height < Screen.width)
 		{
 			portrait=false;
 		}
@@ -345,12 +345,12 @@ public class BBMasterLayout : MonoBehaviour
 	{
 		float size = Camera.mainCamera.orthographicSize;
 		
-		float height = BBGameScreen.Height();
+		float height = Screen.height;
 		height = height / 2;
 		
 		// Cameras are centered around zero
 		float ratio = size / height;
-		float width = BBGameScreen.Width();
+		float width = Screen.width;
 		width = width * ratio;
 		
 		return width;
