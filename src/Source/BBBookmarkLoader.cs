@@ -7,9 +7,9 @@ public class BBBookmarkLoader : MonoBehaviour {
 	public string bookmarkToLoad;
 	
 	
-	public void fadeAndloadBookmark(string scene) {
+	public void fadeAndloadBookmark(string bookmarkName) {
 		BBNotificationServer.instance.postNotification("BBCloseSettingsWindow");
-		bookmarkToLoad = scene;
+		bookmarkToLoad = bookmarkName;
 		fader.startFade();
 		StartCoroutine(backgroundLoad());
 	}
