@@ -21,8 +21,8 @@ public class BBGalleryItem : MonoBehaviour
 		}
 		else
 		{
-			string positionKey = BBConfigManager.instance.stringForKey("coverAchievementID");
-			if(positionKey == achievement.gameID)
+			string coverAchievementID = BBConfigManager.instance.stringForKey("coverAchievementID");
+			if(coverAchievementID == achievement.gameID)
 			{
 				string blankImage = BBSystemHelper.stringByRemovingPathExtension(BBConfigManager.instance.stringForKey("achievementCoverBlank"));
 				setIconKey(blankImage);
