@@ -38,10 +38,10 @@ public class BBPageMarkerController : MonoBehaviour
 		
 		Vector3 newMarkerPosition = Vector3.zero;
 		float spacing = markerSpacing;
-		if(spacing*pageCount > BBGameScreen.Width())
+		if(spacing*pageCount > Screen.width)
 		{
-			spacing = (BBGameScreen.Width()-10f)/(pageCount-1);
-			print("space "+spacing+" "+(spacing*pageCount)+" "+BBGameScreen.Width());
+			spacing = (Screen.width-10f)/(pageCount-1);
+			print("space "+spacing+" "+(spacing*pageCount)+" "+Screen.width);
 		}
 		newMarkerPosition.x -= spacing*((pageCount-1)/2f);
 		for(int i = 0; i < pageCount; i++)
